@@ -149,8 +149,8 @@ public class MyTexture
    {
       Tao.OpenGl.Gl.glBindTexture(Tao.OpenGl.Gl.GL_TEXTURE_2D, this.m_TextureId);
 
-      float scaleX = TerraObvetro.m_ClientSize.Width / 800.0f;
-      float scaleY = TerraObvetro.m_ClientSize.Height / 600.0f;
+      float scaleX = TerraAegrus.m_ClientSize.Width / 800.0f;
+      float scaleY = TerraAegrus.m_ClientSize.Height / 600.0f;
 
       float textureX = 0;
       // The capture rectangle is fixed in 800x600 design units and scaled to the real client size.
@@ -306,8 +306,8 @@ public class MyTexture
    {
       string strRelPathToFileName = relativePathToFileName;
       System.IO.DirectoryInfo diDataDir;
-      string[] strArray = strRelPathToFileName.Split(new char[] { '\\' });
-      string strDataDir=string.Join("\\", strArray, 0, strArray.Length - 1);
+      string[] strArray = Globals.LocalPath(strRelPathToFileName).Split(new char[] { System.IO.Path.DirectorySeparatorChar });
+      string strDataDir=string.Join(System.IO.Path.DirectorySeparatorChar.ToString(), strArray, 0, strArray.Length - 1);
 
       diDataDir = new System.IO.DirectoryInfo(strDataDir);
 

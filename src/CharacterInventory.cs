@@ -1,4 +1,6 @@
 using System;
+using static TerraAegrus;
+using static Globals;
 using System.Collections.Generic;
 using System.Drawing;
 
@@ -104,12 +106,12 @@ public class CharacterInventory : GenericWindow
         Visible = true;
         surfaceBitmap = null;
 
-        GenericButton closeButton = new GenericButton((int)GenericButton.BUTTON_TYPES.CLOSE_WINDOW);
+        GenericButton closeButton = new GenericButton(GenericButton.OK);
         closeButton.LocationOnScreen.Location = new Point(610, 550);
         
-        buttonLeftChar = new GenericButton((int)GenericButton.BUTTON_TYPES.LEFT_CHAR);
+        buttonLeftChar = new GenericButton(GenericButton.ARROW_LEFT);
         buttonLeftChar.LocationOnScreen.Location = new Point(635, 505);
-        buttonRightChar = new GenericButton((int)GenericButton.BUTTON_TYPES.RIGHT_CHAR);
+        buttonRightChar = new GenericButton(GenericButton.ARROW_RIGHT);
         buttonRightChar.LocationOnScreen.Location = new Point(680, 505);
 
         Buttons.Add(closeButton);
@@ -244,11 +246,11 @@ public class CharacterInventory : GenericWindow
 
                 switch (nextButton.m_ButtonType)
                 {
-                    case (int)GenericButton.BUTTON_TYPES.CLOSE_WINDOW:
+                    case GenericButton.OK:
                         // Return at once so nothing below touches the window after it has closed.
                         CloseWindow();
                         return;
-                    case (int)GenericButton.BUTTON_TYPES.RIGHT_CHAR:
+                    case GenericButton.ARROW_RIGHT:
                         foreach (Character nextCharacter in PartyOfCharacters.g_CharacterParty.PartyMembers)
                         {
                             // Switching looks for the member whose identifier is exactly one
@@ -264,7 +266,7 @@ public class CharacterInventory : GenericWindow
                             }
                         }
                         break;
-                    case (int)GenericButton.BUTTON_TYPES.LEFT_CHAR:
+                    case GenericButton.ARROW_LEFT:
                         foreach (Character nextCharacter in PartyOfCharacters.g_CharacterParty.PartyMembers)
                         {
                             if (character.p_Identifier - 1 == nextCharacter.p_Identifier)

@@ -9,6 +9,16 @@ using System.Drawing;
 public class CharacterSheetStats : GenericWindow
 {
     /// <summary>
+    /// Character codes of the keys HandleKeyPress acts on.
+    /// </summary>
+    public enum KEYS
+    {
+        BACKSPACE = 8,
+        RETURN = 13,
+        ESC = 27
+    }
+
+    /// <summary>
     /// These descriptions are drawn in wrapped boxes of width 50 beside each stat.
     /// </summary>
     private String strength = "Strength determines how much damage you can" +
@@ -160,60 +170,60 @@ public class CharacterSheetStats : GenericWindow
         /******
          * Buttons
          * ****/
-        GenericButton bntBack = new GenericButton((int)ButtonTypes.BACK);
+        GenericButton bntBack = new GenericButton(GenericButton.BACK);
         bntBack.LocationOnScreen.Location = DefaultLocationBack;
 
-        GenericButton bntFinish = new GenericButton((int)ButtonTypes.FINISH);
+        GenericButton bntFinish = new GenericButton(GenericButton.FINISH);
         bntFinish.LocationOnScreen.Location = DefaultLocationFinish;
 
-        GenericButton bntStrUp = new GenericButton((int)ButtonTypes.UP);
+        GenericButton bntStrUp = new GenericButton(GenericButton.ARROW_UP);
         bntStrUp.LocationOnScreen.Location = new Point(56, 79);
         bntStrUp.m_Name = "StrUp";
         
-        GenericButton bntStrDown = new GenericButton((int)ButtonTypes.DOWN);
+        GenericButton bntStrDown = new GenericButton(GenericButton.ARROW_DOWN);
         bntStrDown.LocationOnScreen.Location = new Point(56, 112);
         bntStrDown.m_Name = "StrDown";
         
-        GenericButton bntDexUp = new GenericButton((int)ButtonTypes.UP);
+        GenericButton bntDexUp = new GenericButton(GenericButton.ARROW_UP);
         bntDexUp.LocationOnScreen.Location = new Point(55, 212);
         bntDexUp.m_Name = "DexUp";
         
-        GenericButton bntDexDown = new GenericButton((int)ButtonTypes.DOWN);
+        GenericButton bntDexDown = new GenericButton(GenericButton.ARROW_DOWN);
         bntDexDown.LocationOnScreen.Location = new Point(55, 245);
         bntDexDown.m_Name = "DexDown";
 
-        GenericButton bntIntelUp = new GenericButton((int)ButtonTypes.UP);
+        GenericButton bntIntelUp = new GenericButton(GenericButton.ARROW_UP);
         bntIntelUp.LocationOnScreen.Location = new Point(55, 318);
         bntIntelUp.m_Name = "IntelUp";
         
-        GenericButton bntIntelDown = new GenericButton((int)ButtonTypes.DOWN);
+        GenericButton bntIntelDown = new GenericButton(GenericButton.ARROW_DOWN);
         bntIntelDown.LocationOnScreen.Location = new Point(55, 351);
         bntIntelDown.m_Name = "IntelDown";
 
-        GenericButton bntEndUp = new GenericButton((int)ButtonTypes.UP);
+        GenericButton bntEndUp = new GenericButton(GenericButton.ARROW_UP);
         bntEndUp.LocationOnScreen.Location = new Point(56, 449);
         bntEndUp.m_Name = "EndUp";
         
-        GenericButton bntEndDown = new GenericButton((int)ButtonTypes.DOWN);
+        GenericButton bntEndDown = new GenericButton(GenericButton.ARROW_DOWN);
         bntEndDown.LocationOnScreen.Location = new Point(56, 482);
         bntEndDown.m_Name = "EndDown";
 
-        GenericButton bntPortraitLeft = new GenericButton((int)ButtonTypes.LEFT);
+        GenericButton bntPortraitLeft = new GenericButton(GenericButton.ARROW_LEFT);
         bntPortraitLeft.LocationOnScreen.Location = new Point(634, 107);
         bntPortraitLeft.m_Name = "PortLeft";
         bntPortraitLeft.ButtonState = GenericButton.STATE.IsDisabled;
 
-        GenericButton bntPortraitRight = new GenericButton((int)ButtonTypes.RIGHT);
+        GenericButton bntPortraitRight = new GenericButton(GenericButton.ARROW_RIGHT);
         bntPortraitRight.LocationOnScreen.Location = new Point(688, 107);
         bntPortraitRight.m_Name = "PortRight";
         bntPortraitRight.ButtonState = GenericButton.STATE.IsDisabled;
 
-        GenericButton bntAnimeLeft = new GenericButton((int)ButtonTypes.LEFT);
+        GenericButton bntAnimeLeft = new GenericButton(GenericButton.ARROW_LEFT);
         bntAnimeLeft.LocationOnScreen.Location = new Point(613, 500);
         bntAnimeLeft.m_Name = "AnimeLeft";
         bntAnimeLeft.ButtonState = GenericButton.STATE.IsDisabled;
 
-        GenericButton bntAnimeRight = new GenericButton((int)ButtonTypes.RIGHT);
+        GenericButton bntAnimeRight = new GenericButton(GenericButton.ARROW_RIGHT);
         bntAnimeRight.LocationOnScreen.Location = new Point(715, 500);
         bntAnimeRight.m_Name = "AnimeRight";
         bntAnimeRight.ButtonState = GenericButton.STATE.IsDisabled;
@@ -654,19 +664,19 @@ public class CharacterSheetStats : GenericWindow
                     // window now at that position.
                     switch (button.m_ButtonType)
                     {
-                        case (int)ButtonTypes.NEXT:
+                        case GenericButton.NEXT:
                         {
                             iNewGameSequenceIterator++;
                             ((GenericWindow)aNewGameSequence[iNewGameSequenceIterator]).OnInit();
                             return;
                         }
-                        case (int)ButtonTypes.BACK:
+                        case GenericButton.BACK:
                         {
                             iNewGameSequenceIterator--;
                             ((GenericWindow)aNewGameSequence[iNewGameSequenceIterator]).OnInit();
                             return;
                         }
-                        case (int)ButtonTypes.FINISH:
+                        case GenericButton.FINISH:
                         {
                             // Finish only tries to close the window. CloseWindow may refuse and
                             // leave the screen open when points remain or the name is rejected.

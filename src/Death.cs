@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using OpenGL;
 using IrrKlang;
 
 /// <summary>
@@ -21,7 +20,7 @@ public class Death : GenericWindow
         this.surfaceBitmap = MyTexture.CreateSurface(@"Bitmaps\ChapterWindows\m_Death", true);
 
         ////BUTTONS:
-        GenericButton btnOK = new GenericButton(GenericButton.BUTTON_OK);
+        GenericButton btnOK = new GenericButton(GenericButton.OK);
         Point p = new Point(325, 525);
         btnOK.LocationOnScreen.Location = new Point(p.X, p.Y);
 
@@ -40,7 +39,7 @@ public class Death : GenericWindow
                 x.ButtonState = GenericButton.STATE.IsPressed;
                 switch (x.m_ButtonType)
                 {
-                    case GenericButton.BUTTON_OK:
+                    case GenericButton.OK:
                         this.CloseWindow();
                         break;
                 }

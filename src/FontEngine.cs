@@ -136,7 +136,7 @@ public class FontEngine
 		Charset charset = new Charset();
 
 		//Open the font definition.
-        StreamReader reader = File.OpenText(filename);
+        StreamReader reader = File.OpenText(Globals.LocalPath(filename));
 
 		//Read all lines.
 		string line = reader.ReadLine();

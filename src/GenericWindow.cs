@@ -345,22 +345,22 @@ public class TitleScreen : GenericWindow
         size = new Size(800, 600);
         this.Visible = true;
         surfaceBitmap = MyTexture.ALL_TEXTURES_HASH["TitleScreen"];
-        GenericButton b = new GenericButton(GenericButton.BUTTON_SIZE.NEW_GAME);
+        GenericButton b = new GenericButton(GenericButton.MAIN_MENU_NEWGAME);
         // The five buttons are stacked 35 px apart starting at (325,325): Y = 325, 360, 395, 430,
         // 465.
         Point TempYPoint = new Point(325, 325);
         b.LocationOnScreen.Location = new Point(TempYPoint.X, TempYPoint.Y);
 
-        GenericButton b1 = new GenericButton(GenericButton.BUTTON_SIZE.LOAD_GAME);
+        GenericButton b1 = new GenericButton(GenericButton.MAIN_MENU_LOADGAME);
         b1.LocationOnScreen.Location = new Point(TempYPoint.X, TempYPoint.Y + 35);
 
-        GenericButton b2 = new GenericButton(GenericButton.BUTTON_SIZE.SOUND_SETTINGS);
+        GenericButton b2 = new GenericButton(GenericButton.MAIN_MENU_SOUND);
         b2.LocationOnScreen.Location = new Point(TempYPoint.X, TempYPoint.Y + 70);
 
-        GenericButton b3 = new GenericButton(GenericButton.BUTTON_SIZE.CREDITS);
+        GenericButton b3 = new GenericButton(GenericButton.MAIN_MENU_CREDITS);
         b3.LocationOnScreen.Location = new Point(TempYPoint.X, TempYPoint.Y + 105);
 
-        GenericButton b4 = new GenericButton(GenericButton.BUTTON_SIZE.EXIT);
+        GenericButton b4 = new GenericButton(GenericButton.MAIN_MENU_QUIT);
         b4.LocationOnScreen.Location = new Point(TempYPoint.X, TempYPoint.Y + 140);
 
         Buttons.Add(b);
@@ -379,7 +379,7 @@ public class TitleScreen : GenericWindow
             {
                 switch (b.m_ButtonType)
                 {
-                    case GenericButton.BUTTON_SIZE.NEW_GAME:
+                    case GenericButton.MAIN_MENU_NEWGAME:
                         // Builds the whole new-party flow up front. Any windows left from an
                         // earlier sequence are disposed first so their GL textures are freed.
                         TerraAegrus.bDim = true;
@@ -421,23 +421,23 @@ public class TitleScreen : GenericWindow
                         GenericWindow.bIsFirstSequence = true;
                         break;
 
-                    case GenericButton.BUTTON_SIZE.CREDITS:
+                    case GenericButton.MAIN_MENU_CREDITS:
                         TerraAegrus.soundController.PlaySound("SoundData\\Click.wav");
                         TerraAegrus.genericWindow = new Credits();
                         break;
 
-                    case GenericButton.BUTTON_SIZE.SOUND_SETTINGS:
+                    case GenericButton.MAIN_MENU_SOUND:
                         TerraAegrus.soundController.PlaySound("SoundData\\Click.wav");
                         TerraAegrus.bDim = true;
                         TerraAegrus.genericSoundOptionsWindow = new SoundOptionsWindow(new Point(225, 200), TerraAegrus.CURRENT_STATE);
                         break;
 
-                    case GenericButton.BUTTON_SIZE.LOAD_GAME:
+                    case GenericButton.MAIN_MENU_LOADGAME:
                         TerraAegrus.soundController.PlaySound("SoundData\\Click.wav");
                         TerraAegrus.genericWindow = new LoadGame(TerraAegrus.CURRENT_STATE);
                         break;
 
-                    case GenericButton.BUTTON_SIZE.EXIT:
+                    case GenericButton.MAIN_MENU_QUIT:
                         TerraAegrus.soundController.PlaySound("SoundData\\Click.wav");
                         // The config is saved before Environment.Exit, because the process ends
                         // immediately and nothing runs after it.
@@ -504,7 +504,7 @@ public class Registration : GenericWindow
         this.Visible = true;
         surfaceBitmap = MyTexture.CreateSurface("Bitmaps\\m_MsgBox.png", true);
         
-        GenericButton b = new GenericButton(GenericButton.BUTTON_SIZE.ENTER_LICENSE_CODE);
+        GenericButton b = new GenericButton(GenericButton.ENTER_CODE);
         b.IsVisible = true;
         b.LocationOnScreen.Location = new Point(this.ScreenLocation.X + 15, this.ScreenLocation.Y + 75);
 
@@ -515,7 +515,7 @@ public class Registration : GenericWindow
         pLicenseCodeStringLocation = new Point(locationOfEnterCodeBox.X + 5, locationOfEnterCodeBox.Y + 5);
         pDisplayInvalidCodeWarningLoc = new Point(b.LocationOnScreen.X, b.LocationOnScreen.Y + 40);
 
-        GenericButton b0 = new GenericButton(GenericButton.BUTTON_SIZE.OK);
+        GenericButton b0 = new GenericButton(GenericButton.OK);
         b0.IsVisible = true;
         b0.LocationOnScreen.Location = new Point((this.ScreenLocation.X + 180) + 18, this.ScreenLocation.Y + 175 + 10);
         
@@ -545,12 +545,12 @@ public class Registration : GenericWindow
                 {
                     switch (b.m_ButtonType)
                     {
-                        case GenericButton.BUTTON_SIZE.OK:
+                        case GenericButton.OK:
                             TerraAegrus.soundController.PlaySound("SoundData\\Click.wav");
                             CloseWindow(GenericButton.BUTTON_PRESSED.OK);
                             break;
 
-                        case GenericButton.BUTTON_SIZE.ENTER_LICENSE_CODE:
+                        case GenericButton.ENTER_CODE:
                             TerraAegrus.soundController.PlaySound("SoundData\\Click.wav");
                             HandleEnterCodeButtonClick();
                             break;
@@ -684,7 +684,7 @@ public class Registration : GenericWindow
             bIS_FULL_VERSION = ShareWare.CheckRegistryForFullVersion();
             foreach (GenericButton b in Buttons)
             {
-                if (b.m_ButtonType.Equals(GenericButton.BUTTON_SIZE.ENTER_LICENSE_CODE))
+                if (b.m_ButtonType.Equals(GenericButton.ENTER_CODE))
                 {
                     b.IsVisible = false;
                 }
@@ -769,22 +769,22 @@ public class GenericMessageBox : GenericWindow
         surfaceBitmap = MyTexture.CreateSurface("Bitmaps\\m_MsgBox.png", true);
         // All three buttons are always added. The ones the box type does not use stay hidden and
         // disabled, so the hover, press and click handlers skip them.
-        GenericButton b = new GenericButton(GenericButton.BUTTON_SIZE.OK);
+        GenericButton b = new GenericButton(GenericButton.OK);
         b.IsVisible = false;
         b.ButtonState = GenericButton.STATE.IsDisabled;
         
         
-        GenericButton b0 = new GenericButton(GenericButton.BUTTON_SIZE.YES);
+        GenericButton b0 = new GenericButton(GenericButton.YES);
         b0.IsVisible = false;
         b0.ButtonState = GenericButton.STATE.IsDisabled;
         
-        GenericButton b1 = new GenericButton(GenericButton.BUTTON_SIZE.NO);
+        GenericButton b1 = new GenericButton(GenericButton.NO);
         b1.IsVisible = false;
         b1.ButtonState = GenericButton.STATE.IsDisabled;
         Point TempPoint;//Height of window is 200 pixels
         if (mb_type == MB_OK)
         {
-            b = new GenericButton(GenericButton.BUTTON_SIZE.OK);
+            b = new GenericButton(GenericButton.OK);
             // OK is centred at X + 106. Yes sits at X + 15 and No at X + 198, all 180 px below the
             // top of the 350x200 box.
             TempPoint = new Point((this.ScreenLocation.X + 15) + 91, (this.ScreenLocation.Y + 180));
@@ -795,14 +795,14 @@ public class GenericMessageBox : GenericWindow
         }
         else if (mb_type == MB_YESNO)
         {
-            b0 = new GenericButton(GenericButton.BUTTON_SIZE.YES);
+            b0 = new GenericButton(GenericButton.YES);
             TempPoint = new Point(this.ScreenLocation.X + 15, this.ScreenLocation.Y + 180);
             b0.LocationOnScreen.Location = new Point(TempPoint.X, TempPoint.Y);
             b0.m_Name = "Yes";
             b0.IsVisible = true;
             b0.ButtonState = GenericButton.STATE.IsUnpressed;
 
-            b1 = new GenericButton(GenericButton.BUTTON_SIZE.NO);
+            b1 = new GenericButton(GenericButton.NO);
             TempPoint = new Point((this.ScreenLocation.X + 180) + 18, this.ScreenLocation.Y + 180);
             b1.LocationOnScreen.Location = new Point(TempPoint.X, TempPoint.Y);
             b1.m_Name = "No";
@@ -826,7 +826,7 @@ public class GenericMessageBox : GenericWindow
                 {
                     switch (b.m_ButtonType)
                     {
-                        case GenericButton.BUTTON_SIZE.YES:
+                        case GenericButton.YES:
                             TerraAegrus.soundController.PlaySound("SoundData\\Click.wav");
                             // Yes moves a new-game sequence on to its next window. With no
                             // sequence it simply closes the box. The sequence must have an entry
@@ -842,11 +842,11 @@ public class GenericMessageBox : GenericWindow
                                 CloseWindow(GenericButton.BUTTON_PRESSED.YES);
                             }
                             break;
-                        case GenericButton.BUTTON_SIZE.OK:
+                        case GenericButton.OK:
                             TerraAegrus.soundController.PlaySound("SoundData\\Click.wav");
                             CloseWindow(GenericButton.BUTTON_PRESSED.OK);
                             break;
-                        case GenericButton.BUTTON_SIZE.NO:
+                        case GenericButton.NO:
                             TerraAegrus.soundController.PlaySound("SoundData\\Click.wav");
                             CloseWindow(GenericButton.BUTTON_PRESSED.NO);
                             break;

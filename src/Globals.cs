@@ -24,6 +24,19 @@ public class Globals
     public static bool g_SHOW_DEBUG_STATS          = true;
 
     /// <summary>
+    /// Side of one map tile and one combat cell, in pixels.
+    /// </summary>
+    public const int g_SizeOfSquare = 32;
+
+    /// <summary>
+    /// A path written with backslashes, with the separator of the system it runs on.
+    /// </summary>
+    public static string LocalPath(string path)
+    {
+        return path.Replace('\\', Path.DirectorySeparatorChar);
+    }
+
+    /// <summary>
     /// Drawing switches for the world map, side panel and combat background. Nothing in this class
     /// reads them.
     /// </summary>
@@ -175,7 +188,7 @@ public class Globals
     {
         // The file is created or overwritten in the SavedGames folder relative to the working
         // directory. That folder must already exist.
-        StreamWriter savedCharacterFile = new StreamWriter("SavedGames\\" + sFileName + ".sav");
+        StreamWriter savedCharacterFile = new StreamWriter(LocalPath("SavedGames\\" + sFileName + ".sav"));
         // The section header comes first. On load, the "[CharacterParty]" line is what resets the
         // party to defaults and marks the file as containing a party. Without it the loader
         // returns false.
@@ -350,7 +363,7 @@ public class Globals
 
         bool bLoadedCharacter = false;
         // The name is used as given under SavedGames, with no extension added.
-        StreamReader srSavedCharacter = new StreamReader("SavedGames\\" + savedGame);
+        StreamReader srSavedCharacter = new StreamReader(LocalPath("SavedGames\\" + savedGame));
         string line;
         // Incremented per party header but not read afterwards. iIndex below is what places
         // characters into the party.

@@ -1,4 +1,6 @@
 using System;
+using static TerraAegrus;
+using static Globals;
 using System.IO;
 using System.Collections.Generic;
 using System.Drawing;
@@ -35,25 +37,25 @@ public class LoadGame : GenericWindow {
         surfaceBitmap = MyTexture.CreateSurface("Bitmaps\\ChapterWindows\\LoadSaveGame", true);
         sDeleteConfirmation = MyTexture.CreateSurface("Bitmaps\\m_MsgBox.png", true);
 
-        GenericButton loadButton = new GenericButton(ReturnType.LOAD_BUTTON);
+        GenericButton loadButton = new GenericButton(GenericButton.MAIN_MENU_LOADGAME);
         loadButton.LocationOnScreen.Location = DefaultLocationBack;
 
         // Despite its variable name this is the main-window Delete button; the two confirmation
         // buttons are told apart from it only by m_Name.
-        GenericButton nextButton = new GenericButton(ReturnType.DELETE_BUTTON);
+        GenericButton nextButton = new GenericButton(GenericButton.DELETE);
         nextButton.m_Name = "DeleteFromMainLoadWindow";
         nextButton.LocationOnScreen.Location = DefaultLocationNext;
 
-        GenericButton finishButton = new GenericButton(ReturnType.CANCEL);
+        GenericButton finishButton = new GenericButton(GenericButton.CANCEL);
         finishButton.m_Name = "CancelFromMainLoadWindow";
         finishButton.LocationOnScreen.Location = DefaultLocationFinish;
 
-        GenericButton deleteButton = new GenericButton(ReturnType.DELETE_BUTTON);
+        GenericButton deleteButton = new GenericButton(GenericButton.DELETE);
         deleteButton.m_Name = "DeleteFromConfirmation";
         deleteButton.IsVisible = false;
         deleteButton.LocationOnScreen.Location = new Point(325, 315);
 
-        GenericButton cancelButton = new GenericButton(ReturnType.CANCEL);
+        GenericButton cancelButton = new GenericButton(GenericButton.CANCEL);
         cancelButton.m_Name = "CancelFromConfirmation";
         cancelButton.IsVisible = false;
         cancelButton.LocationOnScreen.Location = new Point(325, 355);
@@ -82,7 +84,7 @@ public class LoadGame : GenericWindow {
         if (!di.Exists) {
             // Creates the folder under the current directory so GetFiles below cannot fail on a
             // missing folder.
-            String directoryToMake = Environment.CurrentDirectory + "\\SavedGames";
+            String directoryToMake = Globals.LocalPath(Environment.CurrentDirectory + "\\SavedGames");
             Directory.CreateDirectory(directoryToMake);
             di = new DirectoryInfo("SavedGames");
         }
@@ -130,7 +132,7 @@ public class LoadGame : GenericWindow {
 
                 String sFilename = "";
                 switch (b.m_ButtonType) {
-                    case ReturnType.CANCEL:
+                    case GenericButton.CANCEL:
                         // Cancel in the confirmation hides only the confirmation; Cancel in the
                         // main window closes it, but not while the confirmation is up.
                         if (b.m_Name.Equals("CancelFromConfirmation")) {
@@ -148,11 +150,11 @@ public class LoadGame : GenericWindow {
                         TerraAegrus.soundController.PlaySound("SoundData\\Click.wav");
                         b.ButtonState = GenericButton.STATE.IsPressed;
                         break;
-                    case ReturnType.LOAD_BUTTON:
+                    case GenericButton.MAIN_MENU_LOADGAME:
                         LoadAGame();
                         b.ButtonState = GenericButton.STATE.IsPressed;
                         break;
-                    case ReturnType.DELETE_BUTTON:
+                    case GenericButton.DELETE:
                         di = new DirectoryInfo("SavedGames");
                         int i = 0;
  
@@ -202,7 +204,7 @@ public class LoadGame : GenericWindow {
                         }
                         break;
                     
-                    case ReturnType.SAVE:   //  Not Required....
+                    case GenericButton.MAIN_MENU_SAVE_GAME:   //  Not Required....
                         break;
                 }
             }

@@ -459,7 +459,7 @@ class OnPaintHelper
     {
         OnPaintHelper.DrawFilledRectangle(new Point(0, 0), new Size(800, 600), c);
     }
-    public static void DrawLine(Point startPoint, Point endPoint, Color c, float thickness)
+    public static void DrawLine(Point startPoint, Point endPoint, Color c, float thickness = 1f)
     {
         float oldlineWidth;
         Gl.glGetFloatv(Gl.GL_LINE_WIDTH, out oldlineWidth);
@@ -564,7 +564,7 @@ class OnPaintHelper
         MyTexture.ALL_TEXTURES_HASH["Portraits"].DrawMyTexture(borderSrcRect, frameSreenLoc);
         MyTexture.ALL_TEXTURES_HASH["Portraits"].DrawMyTexture(portraitSrcRect, actorDestinationLoc);
     }
-    public static void DrawRectangle(Rectangle rect, Color c, float thickness)
+    public static void DrawRectangle(Rectangle rect, Color c, float thickness = 1f)
     {
         float oldlineWidth;
         Gl.glGetFloatv(Gl.GL_LINE_WIDTH, out oldlineWidth);
@@ -634,7 +634,7 @@ class OnPaintHelper
         Sdl.SDL_Init(Sdl.SDL_INIT_EVERYTHING);
         Sdl.SDL_WM_SetCaption("Terra Aegrus 2", "");
 
-        Sdl.SDL_WM_SetIcon(Sdl.SDL_LoadBMP("Bitmaps\\TA2.bmp"), null);
+        Sdl.SDL_WM_SetIcon(Sdl.SDL_LoadBMP(Globals.LocalPath("Bitmaps\\TA2.bmp")), null);
 
         IntPtr mScr;
         if (fullScreen)

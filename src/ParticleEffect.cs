@@ -149,6 +149,13 @@ public class ParticleEffect
         m_Duration = 0;
     }
     /// <summary>
+    /// True once the effect has shut down and its last particle has died.
+    /// </summary>
+    public bool IsFinished()
+    {
+        return bStartShutdown && m_ParticleArray.Count == 0;
+    }
+    /// <summary>
     /// Moves the centre of particles that already exist. m_Location is left alone, so particles
     /// created later still start from the old location.
     /// </summary>

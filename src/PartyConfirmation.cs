@@ -1,4 +1,6 @@
 using System;
+using static TerraAegrus;
+using static Globals;
 using System.Drawing;
 using Tao.Sdl;
 using Tao.OpenGl;
@@ -28,44 +30,44 @@ public class PartyConfirmation : GenericWindow {
 		this.Visible = true;
 		this.surfaceBitmap = null;
 
-		GenericButton backButton = new GenericButton(ReturnType.BACK_BUTTON);
+		GenericButton backButton = new GenericButton(GenericButton.BACK);
 		backButton.LocationOnScreen.Location = this.DefaultLocationBack;
 		backButton.m_Name = "";
 
-		GenericButton nextButton = new GenericButton(ReturnType.NEXT_BUTTON);
+		GenericButton nextButton = new GenericButton(GenericButton.NEXT);
 		nextButton.LocationOnScreen.Location = this.DefaultLocationFinish;
 		nextButton.m_Name = "";
 
         int x = DefaultLocationBack.X;
-        GenericButton lysanderCheckBox = new GenericButton(ReturnType.LYSANDER);
+        GenericButton lysanderCheckBox = new GenericButton(GenericButton.PARTY_SMALL_CHECKBOX);
         lysanderCheckBox.m_Name = "Lysander";
         lysanderCheckBox.LocationOnScreen.Location = new Point(x, 129);
 
-        GenericButton ursoCheckBox = new GenericButton(ReturnType.LYSANDER);
+        GenericButton ursoCheckBox = new GenericButton(GenericButton.PARTY_SMALL_CHECKBOX);
         ursoCheckBox.m_Name = "Urso";
         ursoCheckBox.LocationOnScreen.Location = new Point(x, 175);
 
-        GenericButton alitCheckBox = new GenericButton(ReturnType.LYSANDER);
+        GenericButton alitCheckBox = new GenericButton(GenericButton.PARTY_SMALL_CHECKBOX);
         alitCheckBox.m_Name = "Alit";
         alitCheckBox.LocationOnScreen.Location = new Point(x, 227);
 
-        GenericButton zekeCheckBox = new GenericButton(ReturnType.LYSANDER);
+        GenericButton zekeCheckBox = new GenericButton(GenericButton.PARTY_SMALL_CHECKBOX);
         zekeCheckBox.m_Name = "Zeke";
         zekeCheckBox.LocationOnScreen.Location = new Point(x, 274);
 
-        GenericButton saskiaCheckBox = new GenericButton(ReturnType.LYSANDER);
+        GenericButton saskiaCheckBox = new GenericButton(GenericButton.PARTY_SMALL_CHECKBOX);
         saskiaCheckBox.m_Name = "Saskia";
         saskiaCheckBox.LocationOnScreen.Location = new Point(x, 323);
 
-        GenericButton madocCheckBox = new GenericButton(ReturnType.LYSANDER);
+        GenericButton madocCheckBox = new GenericButton(GenericButton.PARTY_SMALL_CHECKBOX);
         madocCheckBox.m_Name = "Madoc";
         madocCheckBox.LocationOnScreen.Location = new Point(x, 374);
 
-        GenericButton hazmaCheckBox = new GenericButton(ReturnType.LYSANDER);
+        GenericButton hazmaCheckBox = new GenericButton(GenericButton.PARTY_SMALL_CHECKBOX);
         hazmaCheckBox.m_Name = "Hazma";
         hazmaCheckBox.LocationOnScreen.Location = new Point(x, 428);
 
-        GenericButton garethCheckBox = new GenericButton(ReturnType.LYSANDER);
+        GenericButton garethCheckBox = new GenericButton(GenericButton.PARTY_SMALL_CHECKBOX);
         garethCheckBox.m_Name = "Gareth";
         garethCheckBox.LocationOnScreen.Location = new Point(x, 480);
 
@@ -103,7 +105,7 @@ public class PartyConfirmation : GenericWindow {
 					// Back steps the shared new-game sequence iterator down one and re-initialises
 					// that window, so this window must never be first in the sequence or the index
 					// would drop below zero.
-					case ReturnType.BACK_BUTTON :
+					case GenericButton.BACK :
 						// Goes back to the last window seen.
                         GenericWindow.iNewGameSequenceIterator--;
                         ((GenericWindow)GenericWindow.aNewGameSequence[GenericWindow.iNewGameSequenceIterator]).OnInit();
@@ -111,7 +113,7 @@ public class PartyConfirmation : GenericWindow {
 
                 // Every companion box is created with the LYSANDER return type, so this one case
                 // serves all eight and the button index tells them apart.
-                case ReturnType.LYSANDER:
+                case GenericButton.PARTY_SMALL_CHECKBOX:
                     // Clicking a checked box always deselects, even at the limit; clicking an
                     // unchecked box selects only while fewer than three are chosen.
                     if (Buttons[i].IsChecked) {
@@ -197,7 +199,7 @@ public class PartyConfirmation : GenericWindow {
                     TerraAegrus.soundController.PlaySound("SoundData\\Click.wav");
                     break;
 
-                case ReturnType.NEXT_BUTTON:
+                case GenericButton.NEXT:
                     // Finish goes through CloseWindow, which refuses and shows the warning unless
                     // exactly three are selected.
                     CloseWindow();

@@ -30,6 +30,14 @@ public class PartyOfCharacters
     private bool m_IsRidingboat = false;
     
     public List<Boat> BoatLocations;
+    /// <summary>
+    /// Indexes into BoatLocations of the two boats a saved game keeps.
+    /// </summary>
+    public enum ORIGINOFBOAT
+    {
+        BOAT1 = 0,
+        BOAT2 = 1
+    }
     public class Boat
     {
         public Point m_BoatLocation;

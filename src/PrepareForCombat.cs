@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using OpenGL;
 
 /// <summary>
 /// Announcement shown before a fight. It switches the game into combat when closed.
@@ -33,7 +32,7 @@ public class PrepareForCombat : GenericWindow
         this.surfaceBitmap = MyTexture.CreateSurface(@"Bitmaps\m_MsgBox.png", true);
 
         ////BUTTONS:
-        GenericButton btnProceed = new GenericButton(GenericButton.BUTTON_PROCEED);
+        GenericButton btnProceed = new GenericButton(GenericButton.NEXT);
         Point p = new Point(250, 360);
         btnProceed.LocationOnScreen.Location = new Point(p.X, p.Y);
 
@@ -51,7 +50,7 @@ public class PrepareForCombat : GenericWindow
             {
                 switch (x.m_ButtonType)
                 {
-                    case GenericButton.BUTTON_PROCEED:
+                    case GenericButton.NEXT:
                         TerraAegrus.soundController.PlaySound(@"SoundData\Click.wav");
                         this.CloseWindow();
                         break;

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using IrrKlang;
-using OpenGL;
 
 /// <summary>
 /// Screen for naming and writing a saved game, with a cap of 10 ".sav" files in the SavedGames
@@ -34,34 +33,34 @@ public class SaveGame : GenericWindow
         sDeleteConfirmation = MyTexture.CreateSurface(@"Bitmaps\m_MsgBox.png", true);
         
         ////BUTTONS:
-        GenericButton LoadSaveGame = new GenericButton(GenericButton.BUTTON_SAVE_SAVEGAME);
+        GenericButton LoadSaveGame = new GenericButton(GenericButton.MAIN_MENU_SAVE_GAME);
         LoadSaveGame.m_Name = "SaveFromMainLoadWindow";
         LoadSaveGame.LocationOnScreen.Location = DefaultLocationBack;
 
-        GenericButton DeleteSaveGame = new GenericButton(GenericButton.BUTTON_DELETE);
+        GenericButton DeleteSaveGame = new GenericButton(GenericButton.DELETE);
         DeleteSaveGame.m_Name = "DeleteFromMainLoadWindow";
         DeleteSaveGame.LocationOnScreen.Location = DefaultLocationNext;
 
-        GenericButton ExitSave = new GenericButton(GenericButton.BUTTON_CANCEL);
+        GenericButton ExitSave = new GenericButton(GenericButton.CANCEL);
         ExitSave.m_Name = "CancelFromMainLoadWindow";
         ExitSave.LocationOnScreen.Location = DefaultLocationFinish;
         
-        GenericButton btnDeleteConfirm = new GenericButton(GenericButton.BUTTON_DELETE);
+        GenericButton btnDeleteConfirm = new GenericButton(GenericButton.DELETE);
         btnDeleteConfirm.m_Name = "DeleteFromConfirmation";
         btnDeleteConfirm.IsVisible = false;
         btnDeleteConfirm.LocationOnScreen.Location = new Point(325, 315);
 
-        GenericButton btnCancelConfirm = new GenericButton(GenericButton.BUTTON_CANCEL);
+        GenericButton btnCancelConfirm = new GenericButton(GenericButton.CANCEL);
         btnCancelConfirm.m_Name = "CancelFromConfirmation";
         btnCancelConfirm.IsVisible = false;
         btnCancelConfirm.LocationOnScreen.Location = new Point(325, 355);
 
-        GenericButton btnYesForOverWrite = new GenericButton(GenericButton.BUTTON_YES);
+        GenericButton btnYesForOverWrite = new GenericButton(GenericButton.YES);
         btnYesForOverWrite.m_Name = "YES_FOR_OVERWRITE";
         btnYesForOverWrite.IsVisible = false;
         btnYesForOverWrite.LocationOnScreen.Location = new Point(325, 315);
 
-        GenericButton btnNoForOverWrite = new GenericButton(GenericButton.BUTTON_NO);
+        GenericButton btnNoForOverWrite = new GenericButton(GenericButton.NO);
         btnNoForOverWrite.m_Name = "NO_FOR_OVERWRITE";
         btnNoForOverWrite.IsVisible = false;
         btnNoForOverWrite.LocationOnScreen.Location = new Point(325, 355);
@@ -90,7 +89,7 @@ public class SaveGame : GenericWindow
         if (!d.Exists)
         {
             // Creates the folder so that GetFiles below has a directory to read on a first run.
-            string path = Directory.GetCurrentDirectory() + @"\SavedGames";
+            string path = Globals.LocalPath(Directory.GetCurrentDirectory() + @"\SavedGames");
             Directory.CreateDirectory(path);
             d = new DirectoryInfo("SavedGames");
         }
@@ -154,7 +153,7 @@ public class SaveGame : GenericWindow
             {
                 switch (x.m_ButtonType)
                 {
-                    case GenericButton.BUTTON_SAVE_SAVEGAME:
+                    case GenericButton.MAIN_MENU_SAVE_GAME:
                         // At the cap, Save does nothing at all, not even an overwrite of an
                         // existing name.
                         if (bMaxSavedGamesReached)
@@ -219,7 +218,7 @@ public class SaveGame : GenericWindow
                         Globals.g_bDrawWorldMap = true;
                         break;
 
-                    case GenericButton.BUTTON_CANCEL:
+                    case GenericButton.CANCEL:
 
                         if (x.m_Name.Equals("CancelFromConfirmation"))
                         {
@@ -246,7 +245,7 @@ public class SaveGame : GenericWindow
                         x.ButtonState = GenericButton.STATE.IsPressed;
                         break;
 
-                    case GenericButton.BUTTON_DELETE:
+                    case GenericButton.DELETE:
                         DirectoryInfo directoryInfo = new DirectoryInfo("SavedGames");
                         // Counts the rows that come before the selected one.
                         int iSelectedIndex = 0;
@@ -335,7 +334,7 @@ public class SaveGame : GenericWindow
                         }
                         break;
                     #region CONFIRM OVERWRITE
-                    case GenericButton.BUTTON_YES:
+                    case GenericButton.YES:
                         // The user confirmed, so the existing file is written over with the typed
                         // name.
                         this.SaveGameFile(saveNewGameRect.sSavedGame);
@@ -358,7 +357,7 @@ public class SaveGame : GenericWindow
                         break;
 
                     // Closes the overwrite dialog without saving and re-enables the base buttons.
-                    case GenericButton.BUTTON_NO:
+                    case GenericButton.NO:
                         this.bShowConfirmOverWrite = false;
                         this.toggleBaseButtons(true);
                         foreach (GenericButton y in this.Buttons)

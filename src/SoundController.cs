@@ -107,7 +107,7 @@ public class SoundController
         {
             Log.WriteToLog("***Error: Sound file is null!");
         }
-        else if (!File.Exists(soundFile))
+        else if (!File.Exists(Globals.LocalPath(soundFile)))
         {
             Log.WriteToLog("***Error: Cannot play sound file. File does not exist: " + soundFile);
         }
@@ -155,7 +155,7 @@ public class SoundController
         // check if the data exists
         if (g_bPlayMusic)
         {
-            if (!File.Exists(mp3ToPlay))
+            if (!File.Exists(Globals.LocalPath(mp3ToPlay)))
             {
                 Log.WriteToLog("***Error: Cannot play music file. File does not exist: " + mp3ToPlay);
                 return;

@@ -1,5 +1,4 @@
 using System;
-using TeraAegrusEngine;
 using System.Drawing;
 
 // Checks for enabling targetting and for targetting boxes for Sword and Bow and Arrow types of Attacks.  Checks for the fireball. 

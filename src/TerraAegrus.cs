@@ -16,6 +16,13 @@ public class TerraAegrus
 
 	public const float DESIRED_FRAME_RATE = 50;
 
+    // The 800x600 layout: the play area is the 608 pixels left of the side panel (member buttons
+    // 608-723, portraits 723-787, edge to 800) and above the 32-pixel button bar at the bottom.
+    public static readonly Size CHARACTER_INFO_BOX_SIZE = new Size(115, 96);
+    public static readonly Size PARTY_PICTURE_BOX_SIZE = new Size(64, 64);
+    public static readonly Size INFO_GAME_WINDOW_SIZE = new Size(13, 600);
+    public const int Y_OFFSET_BUT_SPECIAL_MOVES_WINDOW = 32;
+
     // Our absoluate dimensions for game play
     public static Size m_ClientSize;
     public static FontEngine m_FontEngine;
@@ -90,55 +97,55 @@ public class TerraAegrus
         Globals.PopulateGlobalContainers();
 
         int offset = 610;
-        GenericButton aButton = new GenericButton((uint)GenericButton.BUTTON_IMAGE_NAME.CHARINVENTORYBUTTON);
+        GenericButton aButton = new GenericButton(GenericButton.CHARACTER_INVENTORY);
         aButton.LocationOnScreen.Location = new Point(offset + 52, 146);
         aButton.m_Name = "Inventory0";
 
-        GenericButton aButton2 = new GenericButton((uint)GenericButton.BUTTON_IMAGE_NAME.CHARINVENTORYBUTTON);
+        GenericButton aButton2 = new GenericButton(GenericButton.CHARACTER_INVENTORY);
         aButton2.LocationOnScreen.Location = new Point(offset + 52, 242);
         aButton2.m_Name = "Inventory1";
 
-        GenericButton aButton3 = new GenericButton((uint)GenericButton.BUTTON_IMAGE_NAME.CHARINVENTORYBUTTON);
+        GenericButton aButton3 = new GenericButton(GenericButton.CHARACTER_INVENTORY);
         aButton3.LocationOnScreen.Location = new Point(offset + 52, 338);
         aButton3.m_Name = "Inventory2";
 
-        GenericButton aButton4 = new GenericButton((uint)GenericButton.BUTTON_IMAGE_NAME.CHARINVENTORYBUTTON);
+        GenericButton aButton4 = new GenericButton(GenericButton.CHARACTER_INVENTORY);
         aButton4.LocationOnScreen.Location = new Point(offset + 52, 434);
         aButton4.m_Name = "Inventory3";
 
-        GenericButton aButton5 = new GenericButton((uint)GenericButton.BUTTON_IMAGE_NAME.CHARSTATSBUTTON);
+        GenericButton aButton5 = new GenericButton(GenericButton.CHARACTER_STATS);
         aButton5.LocationOnScreen.Location = new Point(offset + 82, 146);
         aButton5.m_Name = "Stats0";
 
-        GenericButton aButton6 = new GenericButton((uint)GenericButton.BUTTON_IMAGE_NAME.CHARSTATSBUTTON);
+        GenericButton aButton6 = new GenericButton(GenericButton.CHARACTER_STATS);
         aButton6.LocationOnScreen.Location = new Point(offset + 82, 242);
         aButton6.m_Name = "Stats1";
 
-        GenericButton aButton7 = new GenericButton((uint)GenericButton.BUTTON_IMAGE_NAME.CHARSTATSBUTTON);
+        GenericButton aButton7 = new GenericButton(GenericButton.CHARACTER_STATS);
         aButton7.LocationOnScreen.Location = new Point(offset + 82, 338);
         aButton7.m_Name = "Stats2";
 
-        GenericButton aButton8 = new GenericButton((uint)GenericButton.BUTTON_IMAGE_NAME.CHARSTATSBUTTON);
+        GenericButton aButton8 = new GenericButton(GenericButton.CHARACTER_STATS);
         aButton8.LocationOnScreen.Location = new Point(offset + 82, 434);
         aButton8.m_Name = "Stats3";
 
-        GenericButton aButton9 = new GenericButton((uint)GenericButton.BUTTON_IMAGE_NAME.CHARMAGICBUTTON);
+        GenericButton aButton9 = new GenericButton(GenericButton.CHARACTER_MAGIC);
         aButton9.LocationOnScreen.Location = new Point(offset + 22, 146);
         aButton9.m_Name = "Magic0";
 
-        GenericButton aButton10 = new GenericButton((uint)GenericButton.BUTTON_IMAGE_NAME.CHARMAGICBUTTON);
+        GenericButton aButton10 = new GenericButton(GenericButton.CHARACTER_MAGIC);
         aButton10.LocationOnScreen.Location = new Point(offset + 22, 242);
         aButton10.m_Name = "Magic1";
 
-        GenericButton aButton11 = new GenericButton((uint)GenericButton.BUTTON_IMAGE_NAME.CHARMAGICBUTTON);
+        GenericButton aButton11 = new GenericButton(GenericButton.CHARACTER_MAGIC);
         aButton11.LocationOnScreen.Location = new Point(offset + 22, 338);
         aButton11.m_Name = "Magic2";
 
-        GenericButton aButton12 = new GenericButton((uint)GenericButton.BUTTON_IMAGE_NAME.CHARMAGICBUTTON);
+        GenericButton aButton12 = new GenericButton(GenericButton.CHARACTER_MAGIC);
         aButton12.LocationOnScreen.Location = new Point(offset + 22, 434);
         aButton12.m_Name = "Magic3";
 
-        GenericButton aButton14 = new GenericButton((uint)GenericButton.BUTTON_IMAGE_NAME.MAINMENU);
+        GenericButton aButton14 = new GenericButton(GenericButton.MAIN_MENU_WORLDMAP);
         aButton14.LocationOnScreen.Location = new Point(0, 568);
         aButton14.m_Name = "MainMenu";
 
@@ -148,114 +155,114 @@ public class TerraAegrus
         GenericButton aButton18;
         if (ShareWare.IsFullVersion())
         {
-            aButton18 = new GenericButton((uint)GenericButton.BUTTON_IMAGE_NAME.BRONZE);
+            aButton18 = new GenericButton(GenericButton.UNLOCK);
         }
         else
         {
-            aButton18 = new GenericButton((uint)GenericButton.BUTTON_IMAGE_NAME.LOCK);
+            aButton18 = new GenericButton(GenericButton.LOCK);
         }
         aButton18.LocationOnScreen.Location = new Point(101, 568);
         aButton18.m_Name = "ShareWareLock";
 
-        GenericButton Combat0 = new GenericButton((uint)GenericButton.BUTTON_IMAGE_NAME.SPEAKER);
+        GenericButton Combat0 = new GenericButton(GenericButton.COMBAT_SOUND_OPTIONS);
         Combat0.LocationOnScreen.Location = new Point(0, 568);
         Combat0.m_Name = "CombatSoundButton";
         Combat0.IsVisible = false;
 
-        GenericButton Combat1 = new GenericButton((uint)GenericButton.BUTTON_IMAGE_NAME.MELEEATTACK);
+        GenericButton Combat1 = new GenericButton(GenericButton.MELEE_BUTTON);
         Combat1.LocationOnScreen.Location = new Point(CombatButtonXLocation, 568);
         Combat1.m_Name = "MeleeButton";
         Combat1.IsVisible = false;
 
-        GenericButton Combat2 = new GenericButton((uint)GenericButton.BUTTON_IMAGE_NAME.RANGEDATTACK);
+        GenericButton Combat2 = new GenericButton(GenericButton.RANGED_BUTTON);
         Combat2.LocationOnScreen.Location = new Point(CombatButtonXLocation + 37, 568);
         Combat2.m_Name = "RangedButton";
         Combat2.IsVisible = false;
 
-        GenericButton Combat3 = new GenericButton((uint)GenericButton.BUTTON_IMAGE_NAME.MAGICATTACK);
+        GenericButton Combat3 = new GenericButton(GenericButton.MAGIC_BUTTON);
         Combat3.LocationOnScreen.Location = new Point(CombatButtonXLocation + 74, 568);
         Combat3.m_Name = "MagicButton";
         Combat3.IsVisible = false;
 
-        GenericButton Combat9 = new GenericButton((uint)GenericButton.BUTTON_IMAGE_NAME.PASSTURN);
+        GenericButton Combat9 = new GenericButton(GenericButton.PASS_TURN);
         Combat9.LocationOnScreen.Location = new Point(CombatButtonXLocation + 111, 568);
         Combat9.m_Name = "PassTurn";
         Combat9.IsVisible = false;
 
-        GenericButton Combat10 = new GenericButton((uint)GenericButton.BUTTON_IMAGE_NAME.QUICKCASTONE);
+        GenericButton Combat10 = new GenericButton(GenericButton.QUICK_CAST);
         Combat10.LocationOnScreen.Location = new Point(411, 568);
         Combat10.m_Name = "QuickCastOne";
         Combat10.IsVisible = false;
 
-        GenericButton Combat11 = new GenericButton((uint)GenericButton.BUTTON_IMAGE_NAME.QUICKCASTONE);
+        GenericButton Combat11 = new GenericButton(GenericButton.QUICK_CAST);
         Combat11.LocationOnScreen.Location = new Point(411 + 101, 568);
         Combat11.m_Name = "QuickCastTwo";
         Combat11.IsVisible = false;
 
-        GenericButton aButton19 = new GenericButton((uint)GenericButton.BUTTON_IMAGE_NAME.CHANGEUP);
+        GenericButton aButton19 = new GenericButton(GenericButton.CHANGE_POS_UP);
         aButton19.LocationOnScreen.Location = new Point(612 + 0, 151);
         aButton19.m_Name = "ChangeUp0";
 
-        GenericButton aButton20 = new GenericButton((uint)GenericButton.BUTTON_IMAGE_NAME.CHANGEDOWN);
+        GenericButton aButton20 = new GenericButton(GenericButton.CHANGE_POS_DOWN);
         aButton20.LocationOnScreen.Location = new Point(612 + 10, 151);
         aButton20.m_Name = "ChangeDown0";
 
-        GenericButton aButton21 = new GenericButton((uint)GenericButton.BUTTON_IMAGE_NAME.CHANGEUP);
+        GenericButton aButton21 = new GenericButton(GenericButton.CHANGE_POS_UP);
         aButton21.LocationOnScreen.Location = new Point(612 + 0, 247);
         aButton21.m_Name = "ChangeUp1";
 
-        GenericButton aButton22 = new GenericButton((uint)GenericButton.BUTTON_IMAGE_NAME.CHANGEDOWN);
+        GenericButton aButton22 = new GenericButton(GenericButton.CHANGE_POS_DOWN);
         aButton22.LocationOnScreen.Location = new Point(612 + 10, 247);
         aButton22.m_Name = "ChangeDown1";
 
-        GenericButton aButton23 = new GenericButton((uint)GenericButton.BUTTON_IMAGE_NAME.CHANGEUP);
+        GenericButton aButton23 = new GenericButton(GenericButton.CHANGE_POS_UP);
         aButton23.LocationOnScreen.Location = new Point(612 + 0, 343);
         aButton23.m_Name = "ChangeUp2";
 
-        GenericButton aButton24 = new GenericButton((uint)GenericButton.BUTTON_IMAGE_NAME.CHANGEDOWN);
+        GenericButton aButton24 = new GenericButton(GenericButton.CHANGE_POS_DOWN);
         aButton24.LocationOnScreen.Location = new Point(612 + 10, 343);
         aButton24.m_Name = "ChangeDown2";
 
-        GenericButton aButton25 = new GenericButton((uint)GenericButton.BUTTON_IMAGE_NAME.CHANGEUP);
+        GenericButton aButton25 = new GenericButton(GenericButton.CHANGE_POS_UP);
         aButton25.LocationOnScreen.Location = new Point(612 + 0, 439);
         aButton25.m_Name = "ChangeUp3";
 
-        GenericButton aButton26 = new GenericButton((uint)GenericButton.BUTTON_IMAGE_NAME.CHANGEDOWN);
+        GenericButton aButton26 = new GenericButton(GenericButton.CHANGE_POS_DOWN);
         aButton26.LocationOnScreen.Location = new Point(612 + 10, 439);
         aButton26.m_Name = "ChangeDown3";
 
-        GenericButton TalkButton = new GenericButton((uint)GenericButton.BUTTON_IMAGE_NAME.TALKBUTTON);
+        GenericButton TalkButton = new GenericButton(GenericButton.TALK);
         TalkButton.LocationOnScreen.Location = new Point(430, 568);
         TalkButton.IsVisible = false;
         TalkButton.m_Name = "Talk";
 
-        GenericButton TalkUpButton = new GenericButton((uint)GenericButton.BUTTON_IMAGE_NAME.TALKUP);
+        GenericButton TalkUpButton = new GenericButton(GenericButton.ARROW_UP);
         TalkUpButton.LocationOnScreen.Location = new Point(288, 256);
         TalkUpButton.IsVisible = false;
         TalkUpButton.m_Name = "TalkUp";
-        GenericButton TalkDownButton = new GenericButton((uint)GenericButton.BUTTON_IMAGE_NAME.TALKDOWN);
+        GenericButton TalkDownButton = new GenericButton(GenericButton.ARROW_DOWN);
         TalkDownButton.LocationOnScreen.Location = new Point(288, 320);
         TalkDownButton.IsVisible = false;
         TalkDownButton.m_Name = "TalkDown";
-        GenericButton TalkLeftButton = new GenericButton((uint)GenericButton.BUTTON_IMAGE_NAME.TALKLEFT);
+        GenericButton TalkLeftButton = new GenericButton(GenericButton.ARROW_LEFT);
         TalkLeftButton.LocationOnScreen.Location = new Point(256, 288);
         TalkLeftButton.IsVisible = false;
         TalkLeftButton.m_Name = "TalkLeft";
-        GenericButton TalkRightButton = new GenericButton((uint)GenericButton.BUTTON_IMAGE_NAME.TALKRIGHT);
+        GenericButton TalkRightButton = new GenericButton(GenericButton.ARROW_RIGHT);
         TalkRightButton.LocationOnScreen.Location = new Point(320, 288);
         TalkRightButton.IsVisible = false;
         TalkRightButton.m_Name = "TalkRight";
 
-        GenericButton HelpButton = new GenericButton((uint)GenericButton.BUTTON_IMAGE_NAME.HELP);
+        GenericButton HelpButton = new GenericButton(GenericButton.HELP);
         HelpButton.LocationOnScreen.Location = new Point(784, 0);
         HelpButton.IsVisible = true;
         HelpButton.m_Name = "Help";
 
-        GenericButton JournalButton = new GenericButton((uint)GenericButton.BUTTON_IMAGE_NAME.JOURNAL);
+        GenericButton JournalButton = new GenericButton(GenericButton.JOURNAL);
         JournalButton.LocationOnScreen.Location = new Point(101 + 37, 568);
         JournalButton.m_Name = "Journal";
 
-        GenericButton MapButton = new GenericButton((uint)GenericButton.BUTTON_IMAGE_NAME.MAP);
+        GenericButton MapButton = new GenericButton(GenericButton.MAP);
         MapButton.LocationOnScreen.Location = new Point(101 + 138, 568);
         MapButton.m_Name = "Map";
 

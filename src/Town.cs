@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Xml;
 using System.Drawing;
 using System.Reflection;
-using TeraAegrusEngine;
 
 public class Town
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using OpenGL;
 
 /// <summary>
 /// Shows the gold won after a fight, then moves on to whatever the defeated party leads to.
@@ -23,7 +22,7 @@ public class Victory : GenericWindow
         this.surfaceBitmap = MyTexture.CreateSurface(@"Bitmaps\m_MsgBox.png", true);
 
         ////BUTTONS:
-        GenericButton btnOK = new GenericButton(GenericButton.BUTTON_OK);
+        GenericButton btnOK = new GenericButton(GenericButton.OK);
         // The OK button is placed relative to the window, so it moves with ScreenLocation.
         Point p = new Point(ScreenLocation.X + 106, ScreenLocation.Y + 174);
         btnOK.LocationOnScreen.Location = new Point(p.X, p.Y);
@@ -42,7 +41,7 @@ public class Victory : GenericWindow
             {
                 switch (x.m_ButtonType)
                 {
-                    case GenericButton.BUTTON_OK:
+                    case GenericButton.OK:
                         this.CloseWindow();
                         break;
                 }

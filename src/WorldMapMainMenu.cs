@@ -1,4 +1,6 @@
 using System;
+using static TerraAegrus;
+using static Globals;
 using System.Collections;
 using System.Drawing;
 using Tao.Sdl;
@@ -33,26 +35,26 @@ public class WorldMapMainMenu : GenericWindow {
 		//
         // Create the main window buttons
         //
-		GenericButton newGameButton = new GenericButton(ReturnType.NEW_BUTTON);
+		GenericButton newGameButton = new GenericButton(GenericButton.MAIN_MENU_NEWGAME);
         // Buttons sit in one column 44 pixels apart; with the window at (250, 200) the first is at
         // (331, 227) and the sixth at (331, 447).
         Point loc = new Point(74 + ScreenLocation.X + 7, 42 + ScreenLocation.Y - 15);
         newGameButton.LocationOnScreen.Location = new Point(loc.X, loc.Y);
 
-		GenericButton loadGameButton = new GenericButton(ReturnType.LOAD_BUTTON);
+		GenericButton loadGameButton = new GenericButton(GenericButton.MAIN_MENU_LOADGAME);
 		loadGameButton.LocationOnScreen.Location = new Point(loc.X, loc.Y + 44);
 
-        GenericButton saveGameButton = new GenericButton(ReturnType.SAVE);
+        GenericButton saveGameButton = new GenericButton(GenericButton.MAIN_MENU_SAVE_GAME);
         saveGameButton.LocationOnScreen.Location = new Point(loc.X, loc.Y + 88);
 
-        GenericButton optionsButton = new GenericButton(ReturnType.OPTIONS_BUTTON);
+        GenericButton optionsButton = new GenericButton(GenericButton.MAIN_MENU_SOUND);
         optionsButton.LocationOnScreen.Location = new Point(loc.X, loc.Y + 132);
 
-		GenericButton exitButton = new GenericButton(ReturnType.EXIT_BUTTON);
+		GenericButton exitButton = new GenericButton(GenericButton.MAIN_MENU_QUIT);
 		exitButton.LocationOnScreen.Location = new Point(loc.X, loc.Y + 176);
 
         // Despite its name this uses FINISH_BUTTON, which closes the menu.
-        GenericButton CancelOverlayButton = new GenericButton(ReturnType.FINISH_BUTTON);
+        GenericButton CancelOverlayButton = new GenericButton(GenericButton.MAIN_MENU_RETURN_TO_GAME);
         CancelOverlayButton.LocationOnScreen.Location = new Point(loc.X, loc.Y + 220);
 
         //
@@ -80,7 +82,7 @@ public class WorldMapMainMenu : GenericWindow {
 
 				switch(aButt.m_ButtonType) 
                 {
-                    case ReturnType.NEW_BUTTON:
+                    case GenericButton.MAIN_MENU_NEWGAME:
                         TerraAegrus.bDim = true;
                         // A new game replaces any earlier sequence and starts at index 0; the list
                         // order is the order the player sees: message box, chapter 1 screens,
@@ -120,32 +122,30 @@ public class WorldMapMainMenu : GenericWindow {
                         TerraAegrus.CURRENT_STATE = STATE.START_SEQUENCE;
                         break;
 
-					case ReturnType.LOAD_BUTTON:
+					case GenericButton.MAIN_MENU_LOADGAME:
 						genericWindow = new LoadGame(TerraAegrus.CURRENT_STATE);
 						break;
 
-                    case ReturnType.SAVE:
+                    case GenericButton.MAIN_MENU_SAVE_GAME:
                         genericWindow = new SaveGame(TerraAegrus.CURRENT_STATE);
                         break;
 
-                    case ReturnType.OPTIONS_BUTTON:
+                    case GenericButton.MAIN_MENU_SOUND:
                         TerraAegrus.bDim = true;
 						genericWindow = new SoundOptionsWindow(new Point(155, 185), TerraAegrus.CURRENT_STATE);
 						break;
 
-					case ReturnType.EXIT_BUTTON:
+					case GenericButton.MAIN_MENU_QUIT:
 						// Exits the process at once with code 0, skipping any later cleanup.
 						Environment.Exit(0);
 						break;
 
-					case ReturnType.FINISH_BUTTON :    // Kill this window.
+					case GenericButton.MAIN_MENU_RETURN_TO_GAME :    // Kill this window.
 						CloseWindow();
 						break;
 
-                    case ReturnType.OPTION_BUTTON3:
-                        break;
 
-                    case ReturnType.CANCEL:
+                    case GenericButton.CANCEL:
                         break;
 
 					// Invalid option selected. 
