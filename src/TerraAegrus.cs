@@ -16,12 +16,12 @@ public class TerraAegrus
 
 	public const float DESIRED_FRAME_RATE = 50;
 
-    // The 800x600 layout: the play area is the 608 pixels left of the side panel (member buttons
-    // 608-723, portraits 723-787, edge to 800) and above the 32-pixel button bar at the bottom.
+    // The 800x600 layout: the combat board is the 608 pixels left of the side panel (member
+    // buttons 608-723, portraits 723-787, edge to 800) and 576 pixels tall, 18 rows of 32.
     public static readonly Size CHARACTER_INFO_BOX_SIZE = new Size(115, 96);
     public static readonly Size PARTY_PICTURE_BOX_SIZE = new Size(64, 64);
     public static readonly Size INFO_GAME_WINDOW_SIZE = new Size(13, 600);
-    public const int Y_OFFSET_BUT_SPECIAL_MOVES_WINDOW = 32;
+    public const int Y_OFFSET_BUT_SPECIAL_MOVES_WINDOW = 24;
 
     // Our absoluate dimensions for game play
     public static Size m_ClientSize;

@@ -3,7 +3,9 @@
 /// "Tiles" atlas, terrain from Globals.g_WorldMapTerrainHash) and m_MapCode_WorldMap its region
 /// code (WorldMapRegion; 0 blocks the cell). Both are indexed [row, column], that is [Y, X].
 /// The land is White Wall's country (free regions) with locked regions to the west, a river with
-/// a bridge, a wall, the Demon Island across the sea to the south and the sea everywhere else.
+/// a bridge, a wall, the Demon Island across the sea to the south, the north-west quadrant (whose
+/// regions a step in town reads too, as MoveWorldParty looks up the town position on this map)
+/// and the sea everywhere else.
 /// </summary>
 public static class WorldMapTiles_WorldMap
 {
@@ -31,6 +33,8 @@ public static class WorldMapTiles_WorldMap
                     Set(x, y, GRASS, y < 100 ? WorldMapRegion.REGION_SLIME_INN : WorldMapRegion.REGION_NORTH_STRONGHOLD);
                 else if (x >= 325 && x <= 345 && y >= 150 && y <= 180)
                     Set(x, y, GRASS, WorldMapRegion.REGION_DEMON_ISLAND);
+                else if (x < 80 && y < 80)
+                    Set(x, y, GRASS, WorldMapRegion.REGION_NW_QUADRANT);
             }
         }
         // The river and its bridge, and a wall east of the party's start.

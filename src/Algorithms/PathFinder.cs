@@ -21,17 +21,17 @@ namespace Algorithms
         /// <summary>The grid searched, indexed [x, y]: 0 is blocked, anything else is open.</summary>
         byte[,] Grid { get; }
 
-        List<PathFinderNode> FindPath(Point start, Point end, bool fourDirectionsOnly);
+        List<PathFinderNode> FindPath(Point start, Point end, bool bTwoByTwoWalker);
     }
 
     /// <summary>
-    /// A* search over a grid of cells. Combat asks for steps in the four directions only (its
-    /// combatants cannot move diagonally); the world map's chasing parties may step diagonally.
+    /// A* search over a grid of cells, stepping up, down, left and right. A combatant is 64 pixels
+    /// square and stands on 2x2 cells of the combat board, named by its top-left cell, so combat
+    /// asks for a two-by-two walker; a party on the world map covers one cell.
     /// </summary>
     public class PathFinder : IPathFinder
     {
-        private static readonly Point[] m_Steps = { new Point(0, -1), new Point(0, 1), new Point(-1, 0), new Point(1, 0),
-                                                    new Point(-1, -1), new Point(1, -1), new Point(-1, 1), new Point(1, 1) };
+        private static readonly Point[] m_Steps = { new Point(0, -1), new Point(0, 1), new Point(-1, 0), new Point(1, 0) };
         private readonly byte[,] m_Grid;
 
         public PathFinder(byte[,] grid)
@@ -47,11 +47,11 @@ namespace Algorithms
         /// <summary>
         /// Returns the cells from start to end, both included, or null when no way exists.
         /// </summary>
-        public List<PathFinderNode> FindPath(Point start, Point end, bool fourDirectionsOnly)
+        public List<PathFinderNode> FindPath(Point start, Point end, bool bTwoByTwoWalker)
         {
+            int size = bTwoByTwoWalker ? 2 : 1;
             int width = m_Grid.GetLength(0);
             int height = m_Grid.GetLength(1);
-            int stepCount = fourDirectionsOnly ? 4 : 8;
             int[,] cost = new int[width, height];
             Point[,] parent = new Point[width, height];
             bool[,] closed = new bool[width, height];
@@ -64,7 +64,7 @@ namespace Algorithms
                 Comparer<Tuple<int, int, Point>>.Create((a, b) => a.Item1 != b.Item1 ? a.Item1.CompareTo(b.Item1) : a.Item2.CompareTo(b.Item2)));
             int order = 0;
             cost[start.X, start.Y] = 0;
-            open.Add(Tuple.Create(Estimate(start, end, fourDirectionsOnly), order++, start));
+            open.Add(Tuple.Create(Estimate(start, end), order++, start));
 
             while (open.Count > 0)
             {
@@ -83,30 +83,39 @@ namespace Algorithms
                     return path;
                 }
 
-                for (int i = 0; i < stepCount; i++)
+                foreach (Point step in m_Steps)
                 {
-                    Point next = new Point(current.X + m_Steps[i].X, current.Y + m_Steps[i].Y);
-                    if (next.X < 0 || next.Y < 0 || next.X >= width || next.Y >= height)
-                        continue;
-                    if (m_Grid[next.X, next.Y] == 0 || closed[next.X, next.Y])
+                    Point next = new Point(current.X + step.X, current.Y + step.Y);
+                    if (!IsOpen(next, size) || closed[next.X, next.Y])
                         continue;
                     int newCost = cost[current.X, current.Y] + 1;
                     if (newCost < cost[next.X, next.Y])
                     {
                         cost[next.X, next.Y] = newCost;
                         parent[next.X, next.Y] = current;
-                        open.Add(Tuple.Create(newCost + Estimate(next, end, fourDirectionsOnly), order++, next));
+                        open.Add(Tuple.Create(newCost + Estimate(next, end), order++, next));
                     }
                 }
             }
             return null;
         }
 
-        private static int Estimate(Point a, Point b, bool fourDirectionsOnly)
+        /// <summary>True when every cell a walker of size x size cells covers from p lies open on the grid.</summary>
+        private bool IsOpen(Point p, int size)
         {
-            int dx = Math.Abs(a.X - b.X);
-            int dy = Math.Abs(a.Y - b.Y);
-            return fourDirectionsOnly ? dx + dy : Math.Max(dx, dy);
+            if (p.X < 0 || p.Y < 0 || p.X + size > m_Grid.GetLength(0) || p.Y + size > m_Grid.GetLength(1))
+                return false;
+            for (int x = p.X; x < p.X + size; x++)
+                for (int y = p.Y; y < p.Y + size; y++)
+                    if (m_Grid[x, y] == 0)
+                        return false;
+            return true;
+        }
+
+        /// <summary>The Manhattan distance, which never overestimates a four-direction walk.</summary>
+        private static int Estimate(Point a, Point b)
+        {
+            return Math.Abs(a.X - b.X) + Math.Abs(a.Y - b.Y);
         }
     }
 }

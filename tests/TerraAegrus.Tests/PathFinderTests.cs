@@ -14,15 +14,14 @@ public class PathFinderTests
     }
 
     [Fact]
-    public void FindsAWayAroundAWallInFourDirections()
+    public void FindsAWayAroundAWallStepByStep()
     {
         byte[,] grid = OpenGrid(5, 5);
         for (int y = 0; y < 4; y++)
             grid[2, y] = 0;
 
-        var path = new PathFinder(grid).FindPath(new Point(0, 0), new Point(4, 0), true);
+        var path = new PathFinder(grid).FindPath(new Point(0, 0), new Point(4, 0), false);
 
-        Assert.NotNull(path);
         Assert.Equal(new Point(0, 0), new Point(path[0].X, path[0].Y));
         Assert.Equal(new Point(4, 0), new Point(path[path.Count - 1].X, path[path.Count - 1].Y));
         Assert.Equal(13, path.Count);
@@ -39,14 +38,18 @@ public class PathFinderTests
         byte[,] grid = OpenGrid(5, 5);
         grid[3, 2] = grid[1, 2] = grid[2, 1] = grid[2, 3] = 0;
 
-        Assert.Null(new PathFinder(grid).FindPath(new Point(0, 0), new Point(2, 2), true));
+        Assert.Null(new PathFinder(grid).FindPath(new Point(0, 0), new Point(2, 2), false));
     }
 
     [Fact]
-    public void StepsDiagonallyWhenAllowed()
+    public void ATwoByTwoWalkerDoesNotSqueezeThroughAOneCellGap()
     {
-        var path = new PathFinder(OpenGrid(5, 5)).FindPath(new Point(0, 0), new Point(3, 3), false);
+        byte[,] grid = OpenGrid(6, 6);
+        for (int y = 0; y < 6; y++)
+            grid[3, y] = 0;
+        grid[3, 2] = 1;
 
-        Assert.Equal(4, path.Count);
+        Assert.NotNull(new PathFinder(grid).FindPath(new Point(0, 2), new Point(4, 2), false));
+        Assert.Null(new PathFinder(grid).FindPath(new Point(0, 2), new Point(4, 2), true));
     }
 }

@@ -1,0 +1,36 @@
+using System.IO;
+using Xunit;
+
+/// <summary>
+/// Starts the game as Game.Main does (SDL window, OpenGL, TerraAegrus with its settings, data,
+/// buttons, textures and fonts) once for all tests, which run one after another on its static state.
+/// </summary>
+public class GameFixture
+{
+    public GameFixture()
+    {
+        Directory.SetCurrentDirectory(Path.GetDirectoryName(typeof(TerraAegrus).Assembly.Location));
+        TerraAegrus.m_SdlPointer = OnPaintHelper.InitSDL(false);
+        OnPaintHelper.InitOpenGL();
+        Game.ta = new TerraAegrus();
+        MyTexture.ForceLoadAllImagesOnly();
+        MyTexture.CreateOpenGLTexturesFromImages();
+    }
+
+    /// <summary>A fresh game on the world map at the party's start, as after a new game.</summary>
+    public static void NewGame()
+    {
+        Globals.PopulateGlobalContainers();
+        TerraAegrus.genericWindow = null;
+        TerraAegrus.genericMessageBox = null;
+        TerraAegrus.m_bRequireKeyUpToContinue = false;
+        PartyOfCharacters.g_CharacterParty.m_bGaveFirstTimeDialog = true;
+        PartyOfCharacters.g_CharacterParty.m_bGaveFirstMonsterPartyDialog = true;
+        TerraAegrus.CURRENT_STATE = TerraAegrus.STATE.WORLDMAP;
+    }
+}
+
+[CollectionDefinition("Game")]
+public class GameCollection : ICollectionFixture<GameFixture>
+{
+}
