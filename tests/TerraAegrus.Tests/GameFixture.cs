@@ -9,7 +9,7 @@ public class GameFixture
 {
     public GameFixture()
     {
-        Directory.SetCurrentDirectory(Path.GetDirectoryName(typeof(TerraAegrus).Assembly.Location));
+        Directory.SetCurrentDirectory(System.AppDomain.CurrentDomain.BaseDirectory);
         TerraAegrus.m_SdlPointer = OnPaintHelper.InitSDL(false);
         OnPaintHelper.InitOpenGL();
         Game.ta = new TerraAegrus();
