@@ -380,7 +380,7 @@ public class LoadGame : GenericWindow {
         }
 
         // Perform NOP if the user has not selected a filename.
-        if (di.GetFiles(fileName).GetLength(0) == 0) {
+        if (fileName.Length == 0 || di.GetFiles(fileName).GetLength(0) == 0) {
             // Do Nothing
         } else {
             // A failed load is only logged; the window still closes and returns to the world map.
