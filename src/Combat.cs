@@ -596,6 +596,7 @@ public class Combat
 				else 
 				{
                     ms.MonstersInMonsterParty[j].p_FightingPosition = pt;
+					emptyPoints.RemoveAt(idx);
 					AddRectangleToList(pt, ref rectList, true);
 					// Point is a value type, so Remove matches by coordinates and takes the
 					// monster's cell out of the obstacle candidates.
