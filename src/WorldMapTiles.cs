@@ -43,12 +43,16 @@ public static class WorldMapTiles_WorldMap
         Set(343, 40, ROAD, WorldMapRegion.REGION_WHITEWALL_CASTLE);
         for (int y = 15; y <= 30; y++)
             Set(365, y, WALL, 0);
-        // The towns of Data.Towns.xml and the boat to Demon Island at its dock.
+        // The towns of Data.Towns.xml and the boat to Demon Island at its dock on the south coast.
         Set(355, 22, TOWN, WorldMapRegion.REGION_WHITEWALL_CASTLE);
         Set(345, 70, TOWN, WorldMapRegion.REGION_HAVEN);
         Set(197, 130, TOWN, WorldMapRegion.REGION_NORTH_STRONGHOLD);
         Set(198, 130, TOWN, WorldMapRegion.REGION_NORTH_STRONGHOLD);
         Set(343, 126, WATER, WorldMapRegion.REGION_WHITEWALL_SOUTH);
+        // Demon Island's dock, where the boat lands, and the step beside it are open to all, so the
+        // party can step back onto the dock for the boat home.
+        Set(333, 156, GRASS, WorldMapRegion.REGION_WHITEWALL_SOUTH);
+        Set(334, 156, GRASS, WorldMapRegion.REGION_WHITEWALL_SOUTH);
     }
 
     private static void Set(int x, int y, int tile, int region)

@@ -250,6 +250,35 @@ public class CombatTests
         Assert.NotSame(shooter, Fight.GetCurrentCombatant());
     }
 
+    [Fact]
+    public void AFireBoltPickedWithTheMouseFliesAndLandsItsSpellOnTheTarget()
+    {
+        NewParty();
+        PartyOfCharacters.g_CharacterParty.m_CurrentSpells.Add("Fire Bolt");
+        StartCombat(Encounter("Kobold Raiders"));
+        for (int frame = 0; frame < 2000 && !PlayersTurn(); frame++)
+            Frame();
+        Character caster = (Character)Fight.GetCurrentCombatant();
+        caster.p_MaxMagicPoints = 50;
+        caster.p_CurrentMagicPoints = 50;
+        BaseCharacter target = Combat.g_AllCombatants.First(b => b.p_IsMonster && !b.p_IsDead);
+        target.p_MaxHitPoints = 500;
+        target.p_CurrentHitPoints = 500;
+
+        // Casting as MagicWindow does switches targeting on; a click on the target launches.
+        TerraAegrus.m_Managers.m_MagicSpellManager.InitializeCastSpell("Fire Bolt", caster, null);
+        Game.ta.HandleLeftMouseUp(target.p_FightingPosition.X + 32, target.p_FightingPosition.Y + 32);
+        Assert.True(Missiles.IsMissileInFlight());
+        Assert.Equal(500, target.p_CurrentHitPoints);
+
+        for (int frames = 0; frames < 1000 && Missiles.IsMissileInFlight(); frames++)
+            Missiles.UpdateMissile(0.05f);
+
+        Assert.True(target.p_CurrentHitPoints < 500, "the bolt did not burn its target");
+        Assert.True(caster.p_CurrentMagicPoints < 50, "the bolt cost no magic points");
+        Assert.Equal("", TerraAegrus.m_Managers.m_MagicSpellManager.GetMagicSpellName());
+    }
+
     // ---------------------------------------------------------------- damage, armour and hit rules
 
     [Fact]

@@ -256,6 +256,68 @@ public class GameFlowTests
         Assert.Equal(new Point(353, 22), party.m_PartyPosition);
     }
 
+    [Fact]
+    public void TheBoatCarriesThePartyToDemonIslandAndItsDockOffersTheWayBack()
+    {
+        PartyOfCharacters party = Fresh();
+        Quest.CompleteQuest("KillKoboldsWithTrunkForSextant");
+        party.m_PartyPosition = new Point(343, 125);
+
+        // Stepping onto the boat offers the voyage; Yes sets sail as the render loop hands it on.
+        Game.ta.HandleKeyPress((int)Combat.Direction.DOWN);
+        Assert.IsType<GenericMessageBox>(TerraAegrus.genericMessageBox);
+        Click(200, 395); // Yes at (145,380)
+        party.m_HotSpots.ProcessHotSpotReturnCode();
+        for (int i = 0; i < 100 && (i == 0 || party.p_IsRidingboat); i++)
+            System.Threading.Thread.Sleep(100);
+
+        Assert.False(party.p_IsRidingboat);
+        Assert.Equal(new Point(333, 156), party.m_PartyPosition);
+
+        // The island itself needs the full version, but the dock and the step beside it do not.
+        Game.ta.HandleKeyPress((int)Combat.Direction.LEFT);
+        Assert.Equal(new Point(333, 156), party.m_PartyPosition);
+        Game.ta.HandleKeyPress(13);
+        Game.ta.HandleKeyPress((int)Combat.Direction.RIGHT);
+        Game.ta.HandleKeyPress((int)Combat.Direction.LEFT);
+        Assert.Equal(new Point(333, 156), party.m_PartyPosition);
+        Assert.IsType<GenericMessageBox>(TerraAegrus.genericMessageBox);
+    }
+
+    [Fact]
+    public void AScoutingMonsterPartyGivesChaseAndCatchingUpStartsCombat()
+    {
+        PartyOfCharacters party = Fresh();
+        MonsterParty orcs = Globals.g_GlobalMonsterPartyList.First(mp => mp.m_MonsterPartyName == "Orc Camp");
+        party.m_PartyPosition = new Point(325, 60);
+        TerraAegrus.m_MonsterPartiesThatIsChasingYouArray.Clear();
+
+        // Stepping within four tiles of the scouts sets them chasing; each later step lets them
+        // walk after the party on the chase thread until they catch it.
+        int code = -1;
+        Combat.Direction[] steps = { Combat.Direction.LEFT, Combat.Direction.UP, Combat.Direction.DOWN };
+        for (int i = 0; i < 30 && code < 0; i++)
+        {
+            Game.ta.HandleKeyUpEvent();
+            Game.ta.HandleKeyPress((int)steps[Math.Min(i, 1 + i % 2)]);
+            System.Threading.Thread.Sleep(50);
+            for (int wait = 0; wait < 100 && party.p_AreMonsterPartiesChasingYou; wait++)
+                System.Threading.Thread.Sleep(50);
+            Tao.Sdl.Sdl.SDL_Event evt;
+            while (code < 0 && Tao.Sdl.Sdl.SDL_PollEvent(out evt) == 1)
+                if (evt.type == Tao.Sdl.Sdl.SDL_USEREVENT)
+                    code = evt.user.code;
+        }
+        Assert.Contains(orcs, TerraAegrus.m_MonsterPartiesThatIsChasingYouArray);
+        Assert.Equal(party.m_PartyPosition, orcs.m_MonsterPartyPos);
+
+        // The main loop starts the fight with the party the event names.
+        TerraAegrus.m_Combat.InitCombat(Globals.g_GlobalMonsterPartyList[code], false);
+        Assert.IsType<PrepareForCombat>(TerraAegrus.genericWindow);
+        Assert.Same(orcs, Globals.g_GlobalMonsterPartyList[code]);
+        TerraAegrus.m_MonsterPartiesThatIsChasingYouArray.Clear();
+    }
+
     // ------------------------------------------------------------------ 3. save and load
 
     [Fact]
