@@ -318,6 +318,37 @@ public class GameFlowTests
         TerraAegrus.m_MonsterPartiesThatIsChasingYouArray.Clear();
     }
 
+    [Fact]
+    public void TheBoysHomeworkEarnsTheMapWhichOpensAndClosesAsDoesHelp()
+    {
+        Fresh();
+        Game.ta.ManageButtons();
+        Assert.False(TerraAegrus.Buttons["Map"].IsVisible);
+
+        NPCInteraction talk = new NPCInteraction(NPC.ReturnNPCFromID("10"));
+        TerraAegrus.genericWindow = talk;
+        foreach (string keyword in new[] { "homework", "56" })
+        {
+            foreach (char c in keyword)
+                talk.HandleOnKeyPress(c);
+            talk.HandleOnKeyPress(13);
+        }
+        Assert.True(PartyOfCharacters.g_CharacterParty.IsQuestAccomplished("Ethreathi"));
+        Game.ta.HandleKeyPress(27);
+        Assert.Null(TerraAegrus.genericWindow);
+
+        Assert.True(TerraAegrus.Buttons["Map"].IsVisible);
+        Click(280, 580);
+        Assert.IsType<Map>(TerraAegrus.genericWindow);
+        Game.ta.HandleKeyPress(13);
+        Assert.Null(TerraAegrus.genericWindow);
+
+        Click(790, 6);
+        Assert.IsType<Help>(TerraAegrus.genericMessageBox);
+        Game.ta.HandleKeyPress(27);
+        Assert.Null(TerraAegrus.genericMessageBox);
+    }
+
     // ------------------------------------------------------------------ 3. save and load
 
     [Fact]
