@@ -8,7 +8,6 @@ namespace IrrKlang
     public enum StopEventCause
     {
         SoundStoppedByUser,
-        SoundStoppedBySourceRemoval,
         SoundFinishedPlaying
     }
 
@@ -29,16 +28,14 @@ namespace IrrKlang
         private ISoundStopEventReceiver m_Receiver;
         private object m_UserData;
 
-        public ISound(ISoundSource source, bool looped, bool paused)
+        public ISound(ISoundSource source, bool paused)
         {
             Source = source;
-            Looped = looped;
             Paused = paused;
             Volume = source.DefaultVolume;
         }
 
         public ISoundSource Source { get; private set; }
-        public bool Looped { get; private set; }
         public bool Paused { get; set; }
         public bool Finished { get; private set; }
         public float Volume { get; set; }
@@ -80,7 +77,7 @@ namespace IrrKlang
         public ISound Play2D(ISoundSource source, bool playLooped, bool startPaused, bool enableSoundEffects)
         {
             m_Sounds.RemoveAll(s => s.Finished);
-            ISound sound = new ISound(source, playLooped, startPaused);
+            ISound sound = new ISound(source, startPaused);
             m_Sounds.Add(sound);
             return sound;
         }

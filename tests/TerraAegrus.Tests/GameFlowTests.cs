@@ -349,6 +349,26 @@ public class GameFlowTests
         Assert.Null(TerraAegrus.genericMessageBox);
     }
 
+    [Fact]
+    public void AHotspotsChapterShowsAndItsFinishCompletesTheQuestItCarries()
+    {
+        PartyOfCharacters party = Fresh();
+        party.m_PartyPosition = new Point(379, 80);
+
+        Game.ta.HandleKeyPress((int)Combat.Direction.DOWN);   // onto the spirit at (379,81)
+        Assert.Equal(TerraAegrus.STATE.START_SEQUENCE, TerraAegrus.CURRENT_STATE);
+        Assert.IsType<Chapter>(CurrentSequenceWindow());
+        Assert.False(party.IsQuestAccomplished("SpiritGaveYouHealSpell"));
+
+        Click(FinishX, FinishY);
+
+        Assert.Equal(TerraAegrus.STATE.WORLDMAP, TerraAegrus.CURRENT_STATE);
+        Assert.Null(GenericWindow.aNewGameSequence);
+        Assert.True(party.IsQuestAccomplished("SpiritGaveYouHealSpell"));
+        Assert.Contains("Heal", party.m_CurrentSpells);
+        Assert.IsType<GenericMessageBox>(TerraAegrus.genericMessageBox);
+    }
+
     // ------------------------------------------------------------------ 3. save and load
 
     [Fact]
