@@ -5,7 +5,7 @@ using Xunit;
 /// Starts the game as Game.Main does (SDL window, OpenGL, TerraAegrus with its settings, data,
 /// buttons, textures and fonts) once for all tests, which run one after another on its static state.
 /// </summary>
-public class GameFixture
+public class GameFixture : System.IDisposable
 {
     public GameFixture()
     {
@@ -15,6 +15,12 @@ public class GameFixture
         Game.ta = new TerraAegrus();
         MyTexture.ForceLoadAllImagesOnly();
         MyTexture.CreateOpenGLTexturesFromImages();
+    }
+
+    /// <summary>Closes SDL, which the game's own exit leaves to the process, before the test host ends.</summary>
+    public void Dispose()
+    {
+        Tao.Sdl.Sdl.SDL_Quit();
     }
 
     /// <summary>A fresh game on the world map at the party's start, as after a new game.</summary>
