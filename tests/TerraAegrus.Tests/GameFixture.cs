@@ -10,6 +10,9 @@ public class GameFixture : System.IDisposable
     public GameFixture()
     {
         Directory.SetCurrentDirectory(System.AppDomain.CurrentDomain.BaseDirectory);
+        // xvfb-run can start the tests a moment before its display takes clients.
+        for (int i = 0; i < 50 && Tao.Sdl.Sdl.SDL_Init(Tao.Sdl.Sdl.SDL_INIT_VIDEO) != 0; i++)
+            System.Threading.Thread.Sleep(100);
         TerraAegrus.m_SdlPointer = OnPaintHelper.InitSDL(false);
         OnPaintHelper.InitOpenGL();
         Game.ta = new TerraAegrus();
