@@ -39,24 +39,17 @@ public static class Utility
     }
 
     /// <summary>
-    /// The game clock in seconds. GetElapsedTime gives the time since its last call (or since a
-    /// Reset), which the render loop uses as the length of a frame; the other modes give the clock.
+    /// The game clock in seconds. GetElapsedTime gives the time since its last call, which the
+    /// render loop uses as the length of a frame; the other modes give the clock.
     /// </summary>
     public static float Timer(DirectXTimer command)
     {
         double time = m_Clock.Elapsed.TotalSeconds;
-        switch (command)
-        {
-            case DirectXTimer.Reset:
-                m_LastElapsedTime = time;
-                return 0;
-            case DirectXTimer.GetElapsedTime:
-                double elapsed = time - m_LastElapsedTime;
-                m_LastElapsedTime = time;
-                return (float)elapsed;
-            default:
-                return (float)time;
-        }
+        if (command != DirectXTimer.GetElapsedTime)
+            return (float)time;
+        double elapsed = time - m_LastElapsedTime;
+        m_LastElapsedTime = time;
+        return (float)elapsed;
     }
 
     /// <summary>Counts frames and sets TerraAegrus.CurrentFrameRate once a second.</summary>
