@@ -443,12 +443,14 @@ class OnPaintHelper
 
         Transparency(false);
         Gl.glColor3f(c.R / 255f, c.G / 255f, c.B / 255f);
+        Gl.glDisable(Gl.GL_TEXTURE_2D);
         Gl.glBegin(Gl.GL_QUADS);
         Gl.glVertex2f(locOnScreen.X, locOnScreen.Y + sizeOfRect.Height);
         Gl.glVertex2f(locOnScreen.X, locOnScreen.Y);
         Gl.glVertex2f(locOnScreen.X + sizeOfRect.Width, locOnScreen.Y);
         Gl.glVertex2f(locOnScreen.X + sizeOfRect.Width, locOnScreen.Y + sizeOfRect.Height);
         Gl.glEnd();
+        Gl.glEnable(Gl.GL_TEXTURE_2D);
         Transparency(true);
         Gl.glColor3f(originalColor[0], originalColor[1], originalColor[2]);
     }
