@@ -148,10 +148,10 @@ public class Game
         }
         finally
         {
-            // Exit ends the process immediately with code -1, even after a normal quit, so
-            // SDL_Quit on the next line is never reached.
-            System.Environment.Exit(-1);
+            // SDL is shut down first, because Exit ends the process immediately with code -1,
+            // even after a normal quit.
             Sdl.SDL_Quit();
+            System.Environment.Exit(-1);
         }
 	}
 }

@@ -442,6 +442,7 @@ public class TitleScreen : GenericWindow
                         // The config is saved before Environment.Exit, because the process ends
                         // immediately and nothing runs after it.
                         TerraAegrus.UpdateConfigXML();
+                        Sdl.SDL_Quit();
                         System.Environment.Exit(0);
                         break;
                 }//End switch ButtonType =---
@@ -465,11 +466,13 @@ public class TitleScreen : GenericWindow
     {
         if (asciiValue == 27)
         {
+            Sdl.SDL_Quit();
             System.Environment.Exit(0);
         }
     }
     public override void CloseWindow()
     {
+        Sdl.SDL_Quit();
         System.Environment.Exit(0);
     }
 }//End class

@@ -137,6 +137,7 @@ public class WorldMapMainMenu : GenericWindow {
 
 					case GenericButton.MAIN_MENU_QUIT:
 						// Exits the process at once with code 0, skipping any later cleanup.
+						Sdl.SDL_Quit();
 						Environment.Exit(0);
 						break;
 
