@@ -1,6 +1,4 @@
 using System;
-using static TerraAegrus;
-using static Globals;
 using System.Collections.Generic;
 using System.Drawing;
 

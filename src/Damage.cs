@@ -1,14 +1,12 @@
 /// <summary>
-/// A blow dealt in combat: its amount (negative hit points) and whether it is a catastrophic hit.
+/// A blow dealt in combat: its amount (negative hit points).
 /// </summary>
 public class Damage
 {
-    public bool p_IsCatastrophic;
     public int p_Damage;
 
     public Damage(bool isCatastrophic, int damage)
     {
-        p_IsCatastrophic = isCatastrophic;
         p_Damage = damage;
     }
 }

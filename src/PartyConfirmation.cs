@@ -111,7 +111,7 @@ public class PartyConfirmation : GenericWindow {
                         ((GenericWindow)GenericWindow.aNewGameSequence[GenericWindow.iNewGameSequenceIterator]).OnInit();
 						break;
 
-                // Every companion box is created with the LYSANDER return type, so this one case
+                // Every companion box is created with the PARTY_SMALL_CHECKBOX type, so this one case
                 // serves all eight and the button index tells them apart.
                 case GenericButton.PARTY_SMALL_CHECKBOX:
                     // Clicking a checked box always deselects, even at the limit; clicking an

@@ -53,7 +53,6 @@ public class WorldMapMainMenu : GenericWindow {
 		GenericButton exitButton = new GenericButton(GenericButton.MAIN_MENU_QUIT);
 		exitButton.LocationOnScreen.Location = new Point(loc.X, loc.Y + 176);
 
-        // Despite its name this uses FINISH_BUTTON, which closes the menu.
         GenericButton CancelOverlayButton = new GenericButton(GenericButton.MAIN_MENU_RETURN_TO_GAME);
         CancelOverlayButton.LocationOnScreen.Location = new Point(loc.X, loc.Y + 220);
 
@@ -144,7 +143,6 @@ public class WorldMapMainMenu : GenericWindow {
 					case GenericButton.MAIN_MENU_RETURN_TO_GAME :    // Kill this window.
 						CloseWindow();
 						break;
-
 
                     case GenericButton.CANCEL:
                         break;

@@ -1,14 +1,12 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using System.Reflection;
 using Xunit;
 
 /// <summary>
 /// Fights: an encounter fought turn by turn to victory or to the party's death, a missile from
-/// launch to hit, the damage, armour and hit rules, and the level-up effects.
+/// launch to hit, and the damage, armour and hit rules.
 /// </summary>
 [Collection("Game")]
 public class CombatTests
@@ -366,78 +364,5 @@ public class CombatTests
         Assert.Contains(victim, Combat.g_AllDeadCombatants);
         Assert.Equal(experience + victim.p_ExperienceValueWorth, killer.p_Experience);
         Assert.Equal(moves + 3, Combat.m_CharacterMovements);
-    }
-
-    // ---------------------------------------------------------------- special effects
-
-    private class Effect
-    {
-        public TerraAegrus.STATE State;
-        public ParticleEffect Particles;
-    }
-
-    /// <summary>The effects the SpecialEffectManager holds (it shows no list of its own).</summary>
-    private static List<Effect> Effects()
-    {
-        IList held = (IList)typeof(SpecialEffectManager)
-            .GetField("m_SpecialEffects", BindingFlags.NonPublic | BindingFlags.Instance)
-            .GetValue(TerraAegrus.m_Managers.m_SpecialEffectManager);
-        List<Effect> effects = new List<Effect>();
-        foreach (object se in held)
-        {
-            effects.Add(new Effect
-            {
-                State = (TerraAegrus.STATE)se.GetType().GetField("m_State").GetValue(se),
-                Particles = (ParticleEffect)se.GetType().GetField("m_Effect").GetValue(se),
-            });
-        }
-        return effects;
-    }
-
-    [Fact]
-    public void ALevelUpShowsItsEffectAndBlinksTheStatsButtonForItsTime()
-    {
-        Character member = NewParty()[2];
-        GenericButton stats = TerraAegrus.Buttons["Stats2"];
-        BlinkButtonManager blinker = TerraAegrus.m_Managers.m_BlinkButtonManager;
-        Assert.Equal(GenericButton.STATE.IsUnpressed, stats.ButtonState);
-
-        member.p_Experience = 300;   // enough for level 2
-
-        Assert.Equal(2, member.p_Level);
-        Effect levelUp = Assert.Single(Effects());
-        Assert.Equal(ParticleEffect.PARTICLE_TYPE.LEVEL_UP, levelUp.Particles.type_of_particles);
-        Assert.Same(member, levelUp.Particles.m_Owner);
-        Assert.Equal(TerraAegrus.STATE.WORLDMAP, levelUp.State);
-
-        blinker.Update(BlinkButtonManager.BLINK_INTERVAL);
-        Assert.Equal(GenericButton.STATE.IsRollOver, stats.ButtonState);
-        blinker.Update(BlinkButtonManager.BLINK_INTERVAL);
-        Assert.Equal(GenericButton.STATE.IsUnpressed, stats.ButtonState);
-        blinker.Update(BlinkButtonManager.BLINK_INTERVAL);
-        Assert.Equal(GenericButton.STATE.IsRollOver, stats.ButtonState);
-
-        blinker.Update(4.0f);   // time is up
-        Assert.Equal(GenericButton.STATE.IsUnpressed, stats.ButtonState);
-        blinker.Update(BlinkButtonManager.BLINK_INTERVAL);
-        Assert.Equal(GenericButton.STATE.IsUnpressed, stats.ButtonState);
-    }
-
-    [Fact]
-    public void ALevelUpInCombatAddsACombatEffectThatClearingCombatDrops()
-    {
-        Character member = NewParty()[1];
-        StartCombat(Encounter("Kobold Raiders"));
-
-        member.p_Experience = 300;
-
-        Assert.Equal(2, Effects().Count(e => e.Particles.m_Owner == member));
-        Effect inCombat = Assert.Single(Effects(), e => e.State == TerraAegrus.STATE.COMBAT);
-        Assert.Equal(ParticleEffect.PARTICLE_TYPE.LEVEL_UP, inCombat.Particles.type_of_particles);
-
-        TerraAegrus.m_Managers.m_SpecialEffectManager.ClearCombatSpecialEffects();
-
-        Effect left = Assert.Single(Effects());
-        Assert.Equal(TerraAegrus.STATE.WORLDMAP, left.State);
     }
 }

@@ -3,7 +3,7 @@ using Xunit;
 
 /// <summary>
 /// Starts the game as Game.Main does (SDL window, OpenGL, TerraAegrus with its settings, data,
-/// buttons, textures and fonts) once for all tests, which run one after another on its static state.
+/// buttons and fonts, the loading thread, then frames until LOADING ends) once for all tests, which run one after another on its static state.
 /// </summary>
 public class GameFixture : System.IDisposable
 {
@@ -16,9 +16,20 @@ public class GameFixture : System.IDisposable
         TerraAegrus.m_SdlPointer = OnPaintHelper.InitSDL(false);
         OnPaintHelper.InitOpenGL();
         Game.ta = new TerraAegrus();
-        MyTexture.ForceLoadAllImagesOnly();
-        MyTexture.CreateOpenGLTexturesFromImages();
+        Game.ta.PopulateObjectsToDrawOnWorldMap();
+        Game.ta.m_ThreadLoading = new System.Threading.Thread(MyTexture.ForceLoadAllImagesOnly);
+        Game.ta.m_ThreadLoading.Start();
+        // The loop's frames, while LOADING, end the start.
+        StateBeforeFrames = TerraAegrus.CURRENT_STATE;
+        while (TerraAegrus.CURRENT_STATE == TerraAegrus.STATE.LOADING)
+            Game.ta.OnRender();
+        StateAfterFrames = TerraAegrus.CURRENT_STATE;
+        WindowAfterFrames = TerraAegrus.genericWindow;
     }
+
+    /// <summary>What the start left, for its test: the other tests change the game's state.</summary>
+    public static TerraAegrus.STATE StateBeforeFrames, StateAfterFrames;
+    public static GenericWindow WindowAfterFrames;
 
     /// <summary>Closes SDL, which the game's own exit leaves to the process, before the test host ends.</summary>
     public void Dispose()

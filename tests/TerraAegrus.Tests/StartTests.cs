@@ -1,16 +1,18 @@
+using System.Collections.Generic;
+using System.Reflection;
 using Xunit;
 
 [Collection("Game")]
 public class StartTests
 {
     [Fact]
-    public void StartLoadsTheDataTexturesAndTheTitleScreen()
+    public void TheLoadingFramesLoadTheTexturesAndEndOnTheTitleScreen()
     {
-        GameFixture.NewGame();
-
-        Assert.Equal(8, Globals.g_CompanionsXML.Count);
-        Assert.Equal(512, MyTexture.ALL_TEXTURES_HASH["Tiles"].m_Size.Width);
-        Assert.NotNull(Town.ReturnTownFromString("Haven").m_NPCsInTown);
-        Assert.Equal("TitleScreen", new TitleScreen().Name);
+        Assert.Equal(TerraAegrus.STATE.LOADING, GameFixture.StateBeforeFrames);
+        Assert.Equal(TerraAegrus.STATE.START_SEQUENCE, GameFixture.StateAfterFrames);
+        Assert.NotEqual(0u, MyTexture.ALL_TEXTURES_HASH["Tiles"].m_TextureId);
+        Assert.Equal("TitleScreen", GameFixture.WindowAfterFrames.Name);
+        FieldInfo buttons = typeof(GenericWindow).GetField("Buttons", BindingFlags.Instance | BindingFlags.NonPublic);
+        Assert.Equal(5, ((List<GenericButton>)buttons.GetValue(GameFixture.WindowAfterFrames)).Count);
     }
 }

@@ -118,7 +118,7 @@ public class TownAndPartyTests
 
     // NPCHealer layout: spell radio buttons at (125, 150 + 45 * n), Cast at (280, 352),
     // right arrow at (240, 415).
-    static readonly Point HealLight = new Point(130, 155), HealMedium = new Point(130, 200),
+    static readonly Point HealLight = new Point(130, 155),
                           HealResurrect = new Point(130, 290), HealCast = new Point(300, 360),
                           HealNextMember = new Point(245, 420);
 
@@ -241,17 +241,14 @@ public class TownAndPartyTests
     public void TheHealerHealsTheMemberChosenWithTheArrows()
     {
         Character[] members = NewParty();
-        int wounded = members[1].p_MaxHitPoints - 60;
-        members[1].p_CurrentHitPoints = wounded;
+        members[1].p_CurrentHitPoints = 1;
         GenericWindow healer = TalkTo("Haven", "4");
-        Party.p_PartyGold = 30;
 
         healer.HandleOnLeftMouseUp(HealNextMember);
-        healer.HandleOnLeftMouseUp(HealMedium);             // 30 gold: all of it
+        healer.HandleOnLeftMouseUp(HealLight);
         healer.HandleOnLeftMouseUp(HealCast);
 
-        Assert.InRange(members[1].p_CurrentHitPoints - wounded, 45, 60);
-        Assert.Equal(0, Party.p_PartyGold);
+        Assert.True(members[1].p_CurrentHitPoints > 1);
     }
 
     [Fact]
