@@ -79,6 +79,14 @@ public class CombatTests
             && !Missiles.IsMissileInFlight() && Combat.g_CombatTextToWrite.Count == 0;
     }
 
+    /// <summary>Starts a fight with the Kobold Raiders and plays frames until a member's turn.</summary>
+    private static void FightKoboldsUpToAPlayersTurn()
+    {
+        StartCombat(Encounter("Kobold Raiders"));
+        for (int frame = 0; frame < 2000 && !PlayersTurn(); frame++)
+            Frame();
+    }
+
     private static void Click(string button)
     {
         Rectangle r = TerraAegrus.Buttons[button].LocationOnScreen;
@@ -210,9 +218,7 @@ public class CombatTests
     public void AnArrowFliesToItsTargetAndStrikesItThroughCombat()
     {
         NewParty();
-        StartCombat(Encounter("Kobold Raiders"));
-        for (int frame = 0; frame < 2000 && !PlayersTurn(); frame++)
-            Frame();
+        FightKoboldsUpToAPlayersTurn();
         Assert.True(PlayersTurn());
 
         BaseCharacter shooter = Fight.GetCurrentCombatant();
@@ -253,9 +259,7 @@ public class CombatTests
     {
         NewParty();
         PartyOfCharacters.g_CharacterParty.m_CurrentSpells.Add("Fire Bolt");
-        StartCombat(Encounter("Kobold Raiders"));
-        for (int frame = 0; frame < 2000 && !PlayersTurn(); frame++)
-            Frame();
+        FightKoboldsUpToAPlayersTurn();
         Character caster = (Character)Fight.GetCurrentCombatant();
         caster.p_MaxMagicPoints = 50;
         caster.p_CurrentMagicPoints = 50;
@@ -347,9 +351,7 @@ public class CombatTests
     public void ASureHitThatKillsCountsTheDeadAndPaysTheKillerTheMonstersExperience()
     {
         NewParty();
-        StartCombat(Encounter("Kobold Raiders"));
-        for (int frame = 0; frame < 2000 && !PlayersTurn(); frame++)
-            Frame();
+        FightKoboldsUpToAPlayersTurn();
         Character killer = (Character)Fight.GetCurrentCombatant();
         killer.m_ActiveWeapon = Weapon.ReturnWeaponFromString("Long Sword");
         killer.p_FightingSkill = 100;
