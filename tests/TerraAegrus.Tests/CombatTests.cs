@@ -128,6 +128,9 @@ public class CombatTests
     [Fact]
     public void AnEncounterIsFoughtTurnByTurnUntilVictoryPaysTheGold()
     {
+        // The board's obstacles are random, and a few layouts stop the simple player below, who
+        // passes when its straight step toward the nearest enemy is blocked.
+        Utility.Rnd = new Random(0);
         NewParty();
         MonsterParty orcs = Encounter("Orc Camp");
         foreach (BaseCharacter orc in orcs.MonstersInMonsterParty)
