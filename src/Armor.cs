@@ -153,7 +153,7 @@ public class Armor
     }
 
     /// <summary>
-    /// Copies every field except m_ArmorDefenseSkillModifier, which stays 0 in the clone.
+    /// Copies every field into a new Armor.
     /// </summary>
     public Armor Clone()
     {
@@ -164,6 +164,7 @@ public class Armor
         temp.m_ArmorDescription = m_ArmorDescription;
         temp.m_Encumberance = m_Encumberance;
         temp.m_Value = m_Value;
+        temp.m_ArmorDefenseSkillModifier = m_ArmorDefenseSkillModifier;
         temp.m_IsShield = m_IsShield;
         temp.m_IsMainArmor = m_IsMainArmor;
         temp.m_IsHelmet = m_IsHelmet;
