@@ -16,6 +16,7 @@ public class Chapter : GenericWindow
 	public Chapter(ChapterClass c, TerraAegrus.STATE returnTo, string questToCompleteUponClose, bool bPlayMusic)
 	{
 		m_QuestToCompleteUponClose = questToCompleteUponClose;
+		m_ReturnToState = returnTo;
 		
 		bool bDrawBackButton = false;
 		bool bDrawNextButton = false;
