@@ -93,11 +93,11 @@ public class ChapterClass
             char[] delimiter = strSpliter.ToCharArray();
 
             XmlNodeList allChildrenInChapter = allChapters[i].ChildNodes;
+            int pageCount = allChapters[i].SelectNodes("Page").Count;
             for (int j = 0; j < allChildrenInChapter.Count; ++j)  //Pages
             {
                 string strNodeType = allChildrenInChapter[j].Name;
-                // Non-Page children are skipped, but they are still counted in the page total
-                // below.
+                // Non-Page children are skipped and are not counted in the page total.
                 if (strNodeType.Equals("Page"))
                 {
                     string chapterText = allChildrenInChapter[j].Attributes["text"].Value;
@@ -111,9 +111,8 @@ public class ChapterClass
 
                     //Create & populate chapter
                     ChapterClass newChapterPage = new ChapterClass();
-                    // The total counts all child nodes, including comments and non-Page elements,
-                    // so it can exceed the number of pages actually stored.
-                    newChapterPage.m_TotalNumberOfPages = allChildrenInChapter.Count;
+                    // The total counts only the Page elements of this chapter.
+                    newChapterPage.m_TotalNumberOfPages = pageCount;
                     newChapterPage.m_PageNumber = pageNum;
                     newChapterPage.m_ChapterText = chapterText;
                     newChapterPage.m_ImageLocOnScreen = loc;
