@@ -601,6 +601,7 @@ public class Combat
 					// Point is a value type, so Remove matches by coordinates and takes the
 					// monster's cell out of the obstacle candidates.
 					tmpList.Remove(pt);
+					emptyPoints.RemoveAll(delegate(Point p) { return new Rectangle(p, new Size(64, 64)).IntersectsWith(new Rectangle(pt, new Size(64, 64))); });
 					break;
 				}
             }
