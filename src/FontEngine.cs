@@ -626,28 +626,31 @@ public class FontEngine
             }
         }
 
-        //Now check how many instances of ~ are in these lines
+        //Now check how many instances of ~ and ` are in these lines
         for (int z = 0; z < textList.Count; z++)
         {
-            string line = String.Copy(textList[z]);
-            int index;
-            int numberOfPairs = 0;
+            foreach (char marker in new char[] { '~', '`' })
+            {
+                string line = String.Copy(textList[z]);
+                int index;
+                int numberOfPairs = 0;
 
-            index = line.IndexOf('~'.ToString());
-            while (index != -1)
-            {
-                line = line.Substring(index + 1);
-                index = line.IndexOf('~'.ToString());
-                numberOfPairs++;
-            }
-            //now numberOfPairs of the '~' are contained in this line of text
-            if (numberOfPairs % 2 != 0)  //this line isn't able to back it up, so back it up at the expense of the next line
-            {
-                if (z + 1 < textList.Count) //make sure there's an assignment after this assignment
+                index = line.IndexOf(marker.ToString());
+                while (index != -1)
                 {
-                    textList[z + 1] = '~' + textList[z + 1];
+                    line = line.Substring(index + 1);
+                    index = line.IndexOf(marker.ToString());
+                    numberOfPairs++;
                 }
-                textList[z] = textList[z] + '~';
+                //now numberOfPairs of the marker are contained in this line of text
+                if (numberOfPairs % 2 != 0)  //this line isn't able to back it up, so back it up at the expense of the next line
+                {
+                    if (z + 1 < textList.Count) //make sure there's an assignment after this assignment
+                    {
+                        textList[z + 1] = marker + textList[z + 1];
+                    }
+                    textList[z] = textList[z] + marker;
+                }
             }
         }
         int iSizeOfLine;
