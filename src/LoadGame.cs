@@ -95,11 +95,9 @@ public class LoadGame : GenericWindow {
         SaveGameRect aSavedGameRect;
         for (int i = 0; i < fi.GetLength(0); i++) {
             aSavedGameRect = new SaveGameRect();
-            fileName = fi[i].FullName;
-            // Cuts the startup path, two separators and the folder name off the full path; for
-            // "C:\Game\SavedGames\slot.sav" this leaves "slot.sav". It assumes the current
-            // directory is the startup path.
-            fileName = fileName.Substring(Application.StartupPath.Length + 2 + ("SavedGames").Length);
+            // Keeps only the file name of the full path; for
+            // "C:\Game\SavedGames\slot.sav" this leaves "slot.sav".
+            fileName = fi[i].Name;
             aSavedGameRect.sSavedGame = fileName;
             // Drops the 4 characters of ".sav" for display.
             aSavedGameRect.sDisplayName = fileName.Substring(0, fileName.Length - 4);
@@ -222,8 +220,8 @@ public class LoadGame : GenericWindow {
                     found = true;
                     selOne = i;
 
-                    // A double click only loads when the following mouse-up lands on a row, and
-                    // the flag is cleared only then.
+                    // A double click only loads when the following mouse-up lands on a row; the
+                    // flag is cleared after every mouse-up.
                     if (m_bDoubleClick) {
                         m_bDoubleClick = false;
                         
@@ -249,6 +247,7 @@ public class LoadGame : GenericWindow {
                 }
             }
         }
+        m_bDoubleClick = false;
     }
 
     /// <summary>
