@@ -263,6 +263,8 @@ public class NPC
                 c.m_bIsHealer = bool.Parse(sIsHealer);
             }
             //the quest ID's that this NPC would influence
+            if (quests.Length > c.m_iQuestInfluenced.Length)
+                Array.Resize(ref c.m_iQuestInfluenced, quests.Length);
             for (int index = 0; index < quests.Length; index++)
             {
                 if (quests[index] != "")
@@ -331,7 +333,7 @@ public class NPC
 
                             string sResponse1 = "", sResponse2 = "";
                             //loop through and grab the two responses, if any
-                            foreach (XmlElement element in childNodes[j].ChildNodes)
+                            foreach (XmlNode element in childNodes[j].ChildNodes)
                             {
                                 if (element.LocalName.Equals("Response1"))
                                     sResponse1 = element.InnerText;
