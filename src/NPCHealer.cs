@@ -209,17 +209,24 @@ public class NPCHealer : GenericWindow
                                 // be used on this target anyway.
                                 if (PartyOfCharacters.g_CharacterParty.p_PartyGold >= cost)
                                 {
-                                    // Next(6) is 0 to 5, so Light heals 15 to 20. This is the only
-                                    // heal with no check for death.
-                                    iRnd = Utility.Rnd.Next(6);
-                                    character.ModifyHitPoints(15 + iRnd);
-                                    TerraAegrus.soundController.PlaySound(s.p_LaunchSoundFile);
-                                    Combat.m_ExplosionsArray.Add(new ParticleCloud(32, 256,
-                                            TerraAegrus.elapsedTime, -1.0,
-                                            new Point(PortraitLocation.X + 6,
-                                              PortraitLocation.Y + 6)));
-                                    PartyOfCharacters.g_CharacterParty.p_PartyGold -= cost;
-                                    Log.WriteToLog("Bought light magic spell!");
+                                    if (!character.p_IsDead)
+                                    {
+                                        // Next(6) is 0 to 5, so Light heals 15 to 20.
+                                        iRnd = Utility.Rnd.Next(6);
+                                        character.ModifyHitPoints(15 + iRnd);
+                                        TerraAegrus.soundController.PlaySound(s.p_LaunchSoundFile);
+                                        Combat.m_ExplosionsArray.Add(new ParticleCloud(32, 256,
+                                                TerraAegrus.elapsedTime, -1.0,
+                                                new Point(PortraitLocation.X + 6,
+                                                  PortraitLocation.Y + 6)));
+                                        PartyOfCharacters.g_CharacterParty.p_PartyGold -= cost;
+                                        Log.WriteToLog("Bought light magic spell!");
+                                    }
+                                    else
+                                    {
+                                        this.toggleWarningText = true;
+                                        this.sCastSepllErrorMsg = STR_CHAR_IS_DEAD;
+                                    }
                                 }
                                 else
                                 {
