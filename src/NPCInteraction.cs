@@ -157,9 +157,9 @@ public class NPCInteraction : GenericWindow
         }
 
         // Should only go here when the npc can talk!
-        if (!this.m_bCeaseDialog)
+        if (!this.m_bCeaseDialog && this.clickableWords != null)
         {
-            // This throws if the mouse goes up before the first Draw has set clickableWords.
+            // clickableWords stays null until the first Draw, so there is nothing to click before then.
             foreach (List<FontEngine.ClickableWord> sentence_iterator in this.clickableWords)
             {
                 if (sentence_iterator.Count == 0)
