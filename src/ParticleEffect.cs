@@ -333,11 +333,10 @@ public class ParticleEffect
                     break;
                 case PARTICLE_TYPE.RANDOM_GRAVITY:
                     fade = (float)Utility.randomRange(0.003, 0.07);
-                    // These are absolute offsets of 1 to 4 pixels, not relative to location. Once
-                    // the epicenter is set, the particle's own start point holds only this small
-                    // offset.
-                    startingLocation.X = ((Utility.Rnd.Next(4) + 1) * Utility.plusMinusOne());
-                    startingLocation.Y = ((Utility.Rnd.Next(4) + 1) * Utility.plusMinusOne());
+                    // These are offsets of 1 to 4 pixels from location, so each particle starts
+                    // just around the effect's location.
+                    startingLocation.X = location.X + ((Utility.Rnd.Next(4) + 1) * Utility.plusMinusOne());
+                    startingLocation.Y = location.Y + ((Utility.Rnd.Next(4) + 1) * Utility.plusMinusOne());
                     gravityLocation.X = .1f;  //gravity will move to the right
                     break;
                 case PARTICLE_TYPE.FOUNTAIN:
