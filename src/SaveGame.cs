@@ -223,6 +223,7 @@ public class SaveGame : GenericWindow
                         if (x.m_Name.Equals("CancelFromConfirmation"))
                         {
                             this.bShowDeleteConfirmation = false;
+                            this.toggleBaseButtons(true);
 
                             foreach (GenericButton z in this.Buttons)
                             {
