@@ -495,7 +495,7 @@ public class TerraAegrus
                                         ((Character)m_Combat.GetCurrentCombatant()).bFacingRight = false;
                                     }
 
-                                    PerformActionOnTarget(bc, new Point());
+                                    PerformActionOnTarget(bc, new Point(bc.p_FightingPosition.X + 32, bc.p_FightingPosition.Y + 32));
                                     break;
                                 }
                             }
@@ -3116,7 +3116,9 @@ public class TerraAegrus
                                     Point relativePoint = new Point();
                                     relativePoint.X = posOfThem.X + (tempParty.m_MonsterPartyPos.X - PartyOfCharacters.g_CharacterParty.m_PartyPosition.X);
                                     relativePoint.Y = posOfThem.Y + (tempParty.m_MonsterPartyPos.Y - PartyOfCharacters.g_CharacterParty.m_PartyPosition.Y);
-                                    maze[relativePoint.X, relativePoint.Y] = 0;
+                                    if (relativePoint.X >= 0 && relativePoint.X < maze.GetLength(0) && relativePoint.Y >= 0 && relativePoint.Y < maze.GetLength(1)) {
+                                        maze[relativePoint.X, relativePoint.Y] = 0;
+                                    }
                                 }
                             }
 
