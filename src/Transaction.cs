@@ -452,6 +452,25 @@ public class Transaction : GenericWindow {
 						for(int i = 0; i < InventoryRects.Count; i++){
 							if(InventoryRects[i].bIsSelected == true){
 								sItemToTransfer = InventoryRects[i].sItemName;
+								
+								// An equipped item is unequipped before it is handed over by name.
+								if(InventoryRects[i].bIsActiveItem == true){
+									if(Weapon.IsWeapon(sItemToTransfer)){
+										character.UnEquipActiveWeapon();
+									}else if(Armor.IsArmor(sItemToTransfer)){
+										switch(Armor.ReturnArmorType(sItemToTransfer)){
+											case Armor.TYPE.HELMET:
+												character.UnEquipActiveHelmet();
+												break;
+											case Armor.TYPE.MAINARMOR:
+												character.UnEquipActiveArmor();
+												break;
+											case Armor.TYPE.SHIELD:
+												character.UnEquipActiveShield();
+												break;
+										}
+									}
+								}
 								break;
 							}
 						}
@@ -553,6 +572,12 @@ public class Transaction : GenericWindow {
 				selectedInvRectPos				= i;
 				
 				sTransactionDescription			= InventoryRects[i].sDescription;
+				
+				if(Weapon.IsWeapon(InventoryRects[i].sItemName)){
+					m_sellValue = Weapon.ReturnValue(InventoryRects[i].sItemName) / 2;
+				}else if(Armor.IsArmor(InventoryRects[i].sItemName)){
+					m_sellValue = Armor.ReturnValue(InventoryRects[i].sItemName) / 2;
+				}
 				
 				// The give-to box opens at the cursor, with three 20 px name rows below a header
 				// row, 80 px tall in all.
