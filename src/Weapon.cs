@@ -180,6 +180,8 @@ public class Weapon
         newWeapon.m_HitFx = new List<String>(m_HitFx);
         newWeapon.m_EquippedWeaponImageHotSpot = m_EquippedWeaponImageHotSpot;
         newWeapon.m_EquippedImageLoc = m_EquippedImageLoc;
+        newWeapon.m_RotateOnOverlap = m_RotateOnOverlap;
+        newWeapon.m_RotateOnIdleToMatchHands = m_RotateOnIdleToMatchHands;
 
         return newWeapon;
     }
