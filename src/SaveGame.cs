@@ -105,12 +105,8 @@ public class SaveGame : GenericWindow
 
         for (int i = 0; i < Files.GetLength(0); i++)
         {
-            string str = Files[i].FullName;
-            // Strips the startup path, two separators and the folder name, leaving only the file
-            // name. For example, with a startup path of "C:\Game", "C:\Game\SavedGames\hero.sav"
-            // skips 7+2+10=19 characters and gives "hero.sav".
-            str = str.Substring(Application.StartupPath.Length + 2 +
-                    "SavedGames".Length);
+            // Only the file name of the full path; "C:\Game\SavedGames\hero.sav" gives "hero.sav".
+            string str = Files[i].Name;
 
             SaveGameRect s = new SaveGameRect();
             s.sSavedGame = str;
@@ -172,10 +168,7 @@ public class SaveGame : GenericWindow
 
                         for (int i = 0; i < Files.GetLength(0); i++)
                         {
-                            //// full name looks like "SavedGames\savedgame.sav
-                            string str = Files[i].FullName;
-                            str = str.Substring(Application.StartupPath.Length + 2 +
-                                    "SavedGames".Length);
+                            string str = Files[i].Name;
 
                             // The comparison ignores case, so "Hero" matches "hero.sav".
                             if (str.ToLower().Equals(saveNewGameRect.sSavedGame.ToLower() + ".sav"))
