@@ -178,6 +178,7 @@ public class CombatTests
             Assert.Equal(10, Combat.g_AllCombatants.Select(b => b.p_FightingPosition).Distinct().Count());
             foreach (BaseCharacter kobold in kobolds.MonstersInMonsterParty)
             {
+                Assert.DoesNotContain(Combat.g_AllCombatants, b => b != kobold && Square(b).IntersectsWith(Square(kobold)));
                 Assert.InRange(kobold.p_FightingPosition.X, 0, 558);
                 Assert.InRange(kobold.p_FightingPosition.Y, 280, 526);
             }

@@ -285,7 +285,7 @@ public class GameFlowTests
     }
 
     [Fact]
-    public void AScoutingMonsterPartyGivesChaseAndCatchingUpStartsCombat()
+    public void AScoutingMonsterPartyGivesChaseUnderFarSightAndCatchingUpStartsCombat()
     {
         PartyOfCharacters party = Fresh();
         MonsterParty orcs = Globals.g_GlobalMonsterPartyList.First(mp => mp.m_MonsterPartyName == "Orc Camp");
@@ -293,6 +293,10 @@ public class GameFlowTests
         TerraAegrus.m_MonsterPartiesThatIsChasingYouArray.Clear();
         // The chasers' steps are random, and some runs of them never catch a party that zigzags.
         Utility.Rnd = new Random(0);
+        // Far sight draws a monster party that lies outside the chasers' 19 by 18 grid.
+        party.SetNumberOfFarSightSteps(50);
+        MonsterParty far = Globals.g_GlobalMonsterPartyList.First(mp => mp != orcs && !mp.m_IsScout);
+        far.m_MonsterPartyPos = new Point(party.m_PartyPosition.X + 12, party.m_PartyPosition.Y + 12);
 
         // Stepping within four tiles of the scouts sets them chasing; each later step lets them
         // walk after the party on the chase thread until they catch it.
@@ -312,6 +316,7 @@ public class GameFlowTests
                     code = evt.user.code;
         }
         Assert.Contains(orcs, TerraAegrus.m_MonsterPartiesThatIsChasingYouArray);
+        Assert.Contains(far, TerraAegrus.m_MonsterPartiesToDrawOnScreenArray);
         Assert.Equal(party.m_PartyPosition, orcs.m_MonsterPartyPos);
 
         // The main loop starts the fight with the party the event names.

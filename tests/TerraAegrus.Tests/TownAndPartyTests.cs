@@ -191,6 +191,42 @@ public class TownAndPartyTests
         Assert.Empty(members[0].m_CurrentInventory.m_MainWeaponInventory);
     }
 
+    // The buyer's rows run from (400, 55), 25 px apart: equipped items first, then the backpack.
+
+    [Fact]
+    public void AnEquippedWeaponGivenToAnotherMemberLeavesTheGiversHands()
+    {
+        Character[] members = NewParty();
+        members[0].m_CurrentInventory.AddItemToInventory("Dagger");
+        members[0].EquipActiveWeaponFromInventory(members[0].m_CurrentInventory.m_MainWeaponInventory[0]);
+        GenericWindow shop = TalkTo("White Wall", "2");
+
+        shop.HandleOnRightMouseUp(new Point(410, 60));      // the equipped Dagger opens "Give Item to:"
+        shop.HandleOnLeftMouseDown(new Point(420, 85));     // its first name, Lysander
+        shop.HandleOnLeftMouseUp(new Point(420, 85));
+
+        Assert.Equal("Hands", members[0].m_ActiveWeapon.p_WeaponName);
+        Assert.Empty(members[0].m_CurrentInventory.m_MainWeaponInventory);
+        Assert.Single(members[1].m_CurrentInventory.m_MainWeaponInventory, w => w.p_WeaponName == "Dagger");
+    }
+
+    [Fact]
+    public void SellingARowPickedWithTheRightButtonPaysHalfItsOwnValue()
+    {
+        Character[] members = NewParty();
+        members[0].m_CurrentInventory.AddItemToInventory("Dagger");          // 30 gold
+        members[0].m_CurrentInventory.AddItemToInventory("Short Sword");     // 70 gold
+        GenericWindow shop = TalkTo("White Wall", "2");
+
+        shop.HandleOnLeftMouseUp(new Point(410, 60));       // the Dagger: Sell shows
+        shop.HandleOnRightMouseUp(new Point(410, 85));      // the Short Sword is picked instead
+        shop.HandleOnLeftMouseDown(new Point(600, 450));    // Sell
+        shop.HandleOnLeftMouseUp(new Point(600, 450));
+
+        Assert.Equal(300 + 35, Party.p_PartyGold);
+        Assert.Equal(new[] { "Dagger" }, members[0].m_CurrentInventory.m_MainWeaponInventory.ConvertAll(w => w.p_WeaponName));
+    }
+
     [Fact]
     public void LeavingTheShopReturnsToTheTown()
     {
@@ -252,7 +288,7 @@ public class TownAndPartyTests
     }
 
     [Fact]
-    public void TheHealerResurrectsTheDeadForFreeAtFirstButNotTheLiving()
+    public void TheHealerResurrectsTheDeadForFreeAtFirstAndHealsOnlyTheLiving()
     {
         Character[] members = NewParty();
         members[1].ModifyHitPoints(-members[1].p_CurrentHitPoints);
@@ -264,6 +300,11 @@ public class TownAndPartyTests
         Assert.Equal(3, Party.p_iNumOfFreeResurrect);
 
         healer.HandleOnLeftMouseUp(HealNextMember);
+        healer.HandleOnLeftMouseUp(HealLight);               // member 1 is dead: refused, free
+        healer.HandleOnLeftMouseUp(HealCast);
+        Assert.True(members[1].p_IsDead);
+        Assert.Equal(300, Party.p_PartyGold);
+
         healer.HandleOnLeftMouseUp(HealResurrect);
         healer.HandleOnLeftMouseUp(HealCast);
 
