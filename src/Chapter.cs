@@ -53,21 +53,21 @@ public class Chapter : GenericWindow
 		
 		if (bDrawBackButton)
 		{
-			b = new GenericButton(6); b.LocationOnScreen.Location = this.DefaultLocationBack; 
+			b = new GenericButton(GenericButton.BACK); b.LocationOnScreen.Location = this.DefaultLocationBack; 
 			b.m_Name = "BACK";
 			this.Buttons.Add(b);
 		}
 		
 		if (bDrawNextButton)
 		{
-			b = new GenericButton(5); b.LocationOnScreen.Location = this.DefaultLocationNext;	
+			b = new GenericButton(GenericButton.NEXT); b.LocationOnScreen.Location = this.DefaultLocationNext;	
 			b.m_Name = "NEXT";
 			this.Buttons.Add(b);
 		}
 		
 		if (bDrawFinishButton)
 		{
-			b = new GenericButton(8); b.LocationOnScreen.Location = this.DefaultLocationFinish;
+			b = new GenericButton(GenericButton.FINISH); b.LocationOnScreen.Location = this.DefaultLocationFinish;
 			b.m_Name = "FINISH";
 			this.Buttons.Add(b);
 		}
@@ -102,17 +102,17 @@ public class Chapter : GenericWindow
 				{
 					// Advancing the shared iterator is what changes page; OnInit lets the next
 					// window reset itself before it is drawn.
-					case 5: iNewGameSequenceIterator = iNewGameSequenceIterator + 1; //NEXT
+					case GenericButton.NEXT: iNewGameSequenceIterator = iNewGameSequenceIterator + 1; //NEXT
 										((GenericWindow)aNewGameSequence[iNewGameSequenceIterator]).OnInit();
 										TerraAegrus.soundController.PlaySound(@"SoundData\" + "Click.wav");
 										break;
 										
-					case 6: iNewGameSequenceIterator = iNewGameSequenceIterator - 1; //BACK
+					case GenericButton.BACK: iNewGameSequenceIterator = iNewGameSequenceIterator - 1; //BACK
 									((GenericWindow)aNewGameSequence[iNewGameSequenceIterator]).OnInit();
 									TerraAegrus.soundController.PlaySound(@"SoundData\" + "Click.wav");
 									break;
 									
-					case 8: this.CloseWindow(); //FINISH
+					case GenericButton.FINISH: this.CloseWindow(); //FINISH
 											TerraAegrus.soundController.PlaySound(@"SoundData\" + "Click.wav");
 											break;									
 				}

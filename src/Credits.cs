@@ -34,14 +34,14 @@ using System.Collections;
 			GenericButton b;
 			// BACK and FINISH start hidden because the screen opens on page 1, where only NEXT
 			// applies.
-			b = new GenericButton(6); b.LocationOnScreen.Location = this.DefaultLocationBack; 
+			b = new GenericButton(GenericButton.BACK); b.LocationOnScreen.Location = this.DefaultLocationBack; 
 			b.m_Name = "BACK";
 			b.IsVisible = false;
 			this.Buttons.Add(b);
-			b = new GenericButton(5); b.LocationOnScreen.Location = this.DefaultLocationNext; 
+			b = new GenericButton(GenericButton.NEXT); b.LocationOnScreen.Location = this.DefaultLocationNext; 
 			b.m_Name = "NEXT";
 			this.Buttons.Add(b);
-			b = new GenericButton(8); b.LocationOnScreen.Location = this.DefaultLocationFinish; 
+			b = new GenericButton(GenericButton.FINISH); b.LocationOnScreen.Location = this.DefaultLocationFinish; 
 			b.m_Name = "FINISH";
 			b.IsVisible = false;
 			this.Buttons.Add(b);
@@ -69,7 +69,7 @@ using System.Collections;
 					// the visibility loops below key on m_Name; both must stay in step.
 					switch (b.m_ButtonType)
 					{
-						case 5: //NEXT
+						case GenericButton.NEXT: //NEXT
 							m_CurrentPage = 2;
 							foreach (GenericButton x in Buttons)
 							{
@@ -78,7 +78,7 @@ using System.Collections;
 								if (x.m_Name.Equals("FINISH")) x.IsVisible = true;
 							}
 							break;
-						case 6: //BACK
+						case GenericButton.BACK: //BACK
 							m_CurrentPage = 1;
 							foreach (GenericButton y in Buttons)
 							{
@@ -87,7 +87,7 @@ using System.Collections;
 								if (y.m_Name.Equals("FINISH")) y.IsVisible = false;
 							}
 							break;
-						case 8: //FINISH
+						case GenericButton.FINISH: //FINISH
 							this.CloseWindow();
 							break;																				
 					}

@@ -35,12 +35,12 @@ public class MagicWindow : GenericWindow
         Visible = true;
         surfaceBitmap = MyTexture.CreateSurface("Bitmaps\\m_MagicWindow.png", true);
 
-        GenericButton CastSpell = new GenericButton(23);
+        GenericButton CastSpell = new GenericButton(GenericButton.CAST_SPELL);
         Point myLoc = new Point(125, 460);
         CastSpell.LocationOnScreen.Location = new Point(myLoc.X, myLoc.Y);
         CastSpell.IsVisible = false;
 
-        GenericButton cancelButton = new GenericButton(20);
+        GenericButton cancelButton = new GenericButton(GenericButton.CANCEL);
         myLoc = new Point(380, 460);
         cancelButton.LocationOnScreen.Location = new Point(myLoc.X, myLoc.Y);
 
@@ -80,7 +80,7 @@ public class MagicWindow : GenericWindow
         foreach (String s in PartyOfCharacters.g_CharacterParty.m_CurrentSpells)
         {
             MagicSpell magicSpell = MagicSpell.ReturnMagicSpellFromString(s);
-            GenericButton magicButton = new GenericButton(26);
+            GenericButton magicButton = new GenericButton(GenericButton.RADIOBUTTON);
             magicButton.m_Name = magicSpell.p_Name;
             int X_texLoc = magicButton_SrcYLoc_HashTable[s][0];
             int Y_texLoc = magicButton_SrcYLoc_HashTable[s][1];
@@ -138,11 +138,11 @@ public class MagicWindow : GenericWindow
 
                 switch (b.m_ButtonType)
                 {
-                    case 20: // Cancel button
+                    case GenericButton.CANCEL: // Cancel button
                         CloseWindow();
                         break;
 
-                    case 23: // Cast spell button
+                    case GenericButton.CAST_SPELL: // Cast spell button
                         magicSpell = MagicSpell.ReturnMagicSpellFromString(SpellToCast);
 
                         // Casting only happens when the spell fits the current state; the window
@@ -156,7 +156,7 @@ public class MagicWindow : GenericWindow
                         CloseWindow();
                         break;
 
-                    case 26: // Magic button
+                    case GenericButton.RADIOBUTTON: // Magic button
                             if (b.ButtonState == GenericButton.STATE.IsDisabled && b.m_ExtraInfo.Count>0)
                             {
                                 if ((TerraAegrus.CURRENT_STATE == TerraAegrus.STATE.WORLDMAP ||
@@ -236,7 +236,7 @@ public class MagicWindow : GenericWindow
         {
             // Only the cast and cancel buttons get the roll-over look; spell buttons keep their
             // selected state.
-            if (b.m_ButtonType == 23 || b.m_ButtonType == 20)
+            if (b.m_ButtonType == GenericButton.CAST_SPELL || b.m_ButtonType == GenericButton.CANCEL)
             {
                 if (b.ButtonState != GenericButton.STATE.IsDisabled)
                 {

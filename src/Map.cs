@@ -18,7 +18,7 @@ public class Map : GenericWindow
 		this.surfaceBitmap = null;
 
 		GenericButton b;
-		b = new GenericButton(6); Point temp = new Point(325, 550);	b.LocationOnScreen.Location = new Point(temp.X, temp.Y);
+		b = new GenericButton(GenericButton.BACK); Point temp = new Point(325, 550);	b.LocationOnScreen.Location = new Point(temp.X, temp.Y);
 		this.Buttons.Add(b);
 	}
 	
@@ -35,7 +35,7 @@ public class Map : GenericWindow
 				
 				switch (b.m_ButtonType)
 				{
-					case 6: this.CloseWindow(); //BACK
+					case GenericButton.BACK: this.CloseWindow(); //BACK
 						break;
 				}
 			}

@@ -61,7 +61,7 @@ public class NPCHealer : GenericWindow
         this.surfaceBitmap = MyTexture.CreateSurface("Bitmaps\\m_NPCInteraction.png", true);
 
         // Intialize OK button
-        GenericButton OK = new GenericButton(7);
+        GenericButton OK = new GenericButton(GenericButton.OK);
         // This works out to (380, 460), the same place as the OK button in NPCInteraction.
         Point start_pt = new Point(800 - 420, 480 - 20);
         OK.LocationOnScreen.Location = new Point(start_pt.X, start_pt.Y);
@@ -70,36 +70,36 @@ public class NPCHealer : GenericWindow
         int offset_y = 45;
         // All four spell buttons share type 26. They are told apart only by m_Name, which must
         // match the merchant item names and the cast switch below.
-        GenericButton heal_light = new GenericButton(26);
+        GenericButton heal_light = new GenericButton(GenericButton.RADIOBUTTON);
         heal_light.LocationOnScreen.Location = new Point(this.ScreenLocation.X + 50,
             this.ScreenLocation.Y + 50);
         heal_light.m_Name = "Light";
 
-        GenericButton heal_medium = new GenericButton(26);
+        GenericButton heal_medium = new GenericButton(GenericButton.RADIOBUTTON);
         heal_medium.LocationOnScreen.Location = new Point(this.ScreenLocation.X + 50,
             this.ScreenLocation.Y + 50 + offset_y);
         heal_medium.m_Name = "Medium";
 
-        GenericButton heal_full = new GenericButton(26);
+        GenericButton heal_full = new GenericButton(GenericButton.RADIOBUTTON);
         heal_full.LocationOnScreen.Location = new Point(this.ScreenLocation.X + 50,
             this.ScreenLocation.Y + 50 + offset_y * 2);
         heal_full.m_Name = "Full";
 
-        GenericButton resurrect = new GenericButton(26);
+        GenericButton resurrect = new GenericButton(GenericButton.RADIOBUTTON);
         resurrect.LocationOnScreen.Location = new Point(this.ScreenLocation.X + 50,
             this.ScreenLocation.Y + 50 + offset_y * 3);
         resurrect.m_Name = "Resurrect";
 
-        GenericButton cast = new GenericButton(23);
+        GenericButton cast = new GenericButton(GenericButton.CAST_SPELL);
         // 45 * 4.5 = 202.5, cut to 202, so with ScreenLocation.Y of 100 the Cast button sits at y
         // = 352.
         cast.LocationOnScreen.Location = new Point(280,
             this.ScreenLocation.Y + 50 + (int)(offset_y * 4.5));
         cast.m_Name = "Cast Spell";
 
-        this.buttonLeftChar = new GenericButton(14);
+        this.buttonLeftChar = new GenericButton(GenericButton.ARROW_LEFT);
         this.buttonLeftChar.LocationOnScreen.Location = ArrowPoint;
-        this.buttonRightChar = new GenericButton(13);
+        this.buttonRightChar = new GenericButton(GenericButton.ARROW_RIGHT);
         this.buttonRightChar.LocationOnScreen.Location =
             new Point(ArrowPoint.X + 125, ArrowPoint.Y);
 
@@ -169,11 +169,11 @@ public class NPCHealer : GenericWindow
             {
                 // The spell buttons act like radio buttons: all of them are cleared, then the
                 // clicked one is pressed and remembered.
-                if (btn.m_ButtonType == 26)
+                if (btn.m_ButtonType == GenericButton.RADIOBUTTON)
                 {
                     foreach (GenericButton i in this.Buttons)
                     {
-                        if (i.m_ButtonType == 26)
+                        if (i.m_ButtonType == GenericButton.RADIOBUTTON)
                         {
                             i.ButtonState = GenericButton.STATE.IsUnpressed;
                         }
@@ -190,10 +190,10 @@ public class NPCHealer : GenericWindow
 
                 switch (btn.m_ButtonType)
                 {
-                    case 7:
+                    case GenericButton.OK:
                         this.CloseWindow();
                         break;
-                    case 23:
+                    case GenericButton.CAST_SPELL:
                         // Cast Spell button
                         int iRnd = 0;
                         int cost = 0;
@@ -353,7 +353,7 @@ public class NPCHealer : GenericWindow
                         this.sHealSpell = "";
                         Game.ta.ManageButtons();
                         break;
-                    case 13:
+                    case GenericButton.ARROW_RIGHT:
                         // right arrow
                         foreach (Character c in PartyOfCharacters.g_CharacterParty.PartyMembers)
                         {
@@ -369,7 +369,7 @@ public class NPCHealer : GenericWindow
                         }
                         handleRightLeftArrowImages();
                         break;
-                    case 14:
+                    case GenericButton.ARROW_LEFT:
                         // left arrow
                         foreach (Character c in PartyOfCharacters.g_CharacterParty.PartyMembers)
                         {
@@ -437,7 +437,7 @@ public class NPCHealer : GenericWindow
         foreach (GenericButton btn in this.Buttons)
         {
             // Spell list keeps its pressed state
-            if (btn.m_ButtonType != 26)
+            if (btn.m_ButtonType != GenericButton.RADIOBUTTON)
             {
                 if (btn.ButtonState != GenericButton.STATE.IsDisabled)
                 {
@@ -497,7 +497,7 @@ public class NPCHealer : GenericWindow
 
         foreach (GenericButton btn in this.Buttons)
         {
-            if (btn.m_ButtonType == 26)
+            if (btn.m_ButtonType == GenericButton.RADIOBUTTON)
             {
                 // Draw NPC text
                 switch (btn.m_Name)

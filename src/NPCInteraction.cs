@@ -94,12 +94,12 @@ public class NPCInteraction : GenericWindow
         this.surfaceBitmap = MyTexture.CreateSurface("Bitmaps\\m_NPCInteraction.png", true);
 
         // Initialize OK button
-        GenericButton OK = new GenericButton(36);
+        GenericButton OK = new GenericButton(GenericButton.GOOD_BYE);
         Point start_pt = new Point(400 - 20, 480 - 20);
         OK.LocationOnScreen.Location = new Point(start_pt.X, start_pt.Y);
 
         // Intialize "Ask me" button.
-        GenericButton ask = new GenericButton(43);
+        GenericButton ask = new GenericButton(GenericButton.ASKME);
         ask.m_Name = "ASKME";
         // This value is never read. The Ask button uses the fixed location on the next line.
         start_pt = new Point(400 - 20, 480 - 20);
@@ -139,12 +139,12 @@ public class NPCInteraction : GenericWindow
                 }
                 switch (btn.m_ButtonType)
                 {
-                    case 36: // OK button
+                    case GenericButton.GOOD_BYE: // OK button
                         TerraAegrus.soundController.PlaySound("SoundData\\Click.wav");
                         CloseWindow();
                         break;
 
-                    case 43: // Ask me button
+                    case GenericButton.ASKME: // Ask me button
                         if (btn.ButtonState != GenericButton.STATE.IsDisabled)
                         {
                             TerraAegrus.soundController.PlaySound("SoundData\\Click.wav");

@@ -10,7 +10,7 @@ public class PartySelection : GenericWindow
 	Point character_description_location;
 	Point check_box_location;
 	
-	GenericButton buttonCheckBox = new GenericButton(9);
+	GenericButton buttonCheckBox = new GenericButton(GenericButton.PARTYSELECTION_CHECKBOX);
 	
 	Character character;
 	
@@ -39,13 +39,13 @@ public class PartySelection : GenericWindow
 		
 		if (bBack == true)
 		{
-			b = new GenericButton(6);
+			b = new GenericButton(GenericButton.BACK);
 			b.LocationOnScreen.Location = this.DefaultLocationBack;
 			this.Buttons.Add(b);
 		}
 		if (bNext == true)
 		{
-			b = new GenericButton(5);
+			b = new GenericButton(GenericButton.NEXT);
 			b.LocationOnScreen.Location = this.DefaultLocationNext;
 			this.Buttons.Add(b);
 		}
@@ -80,14 +80,14 @@ public class PartySelection : GenericWindow
 				switch (b.m_ButtonType)
 				{
 					// NEXT here goes through CloseWindow, which also just advances the sequence.
-					case 5: this.CloseWindow(); //NEXT
+					case GenericButton.NEXT: this.CloseWindow(); //NEXT
 											TerraAegrus.soundController.PlaySound(@"SoundData\" + "Click.wav");
 										break;
-					case 6: iNewGameSequenceIterator = iNewGameSequenceIterator - 1; //BACK
+					case GenericButton.BACK: iNewGameSequenceIterator = iNewGameSequenceIterator - 1; //BACK
 									((GenericWindow)aNewGameSequence[iNewGameSequenceIterator]).OnInit();
 									TerraAegrus.soundController.PlaySound(@"SoundData\" + "Click.wav");
 									break;
-					case 9: //CHECKBOX
+					case GenericButton.PARTYSELECTION_CHECKBOX: //CHECKBOX
 						if (b.IsChecked)
 						{
 							// Unchecking frees a slot before the companion is toggled off.

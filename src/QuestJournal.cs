@@ -33,7 +33,7 @@ using System.Drawing;
 			this.surfaceBitmap = null;
 
 			GenericButton b;
-			b = new GenericButton(6); Point temp = new Point(325, 500);	b.LocationOnScreen.Location = new Point(temp.X, temp.Y);
+			b = new GenericButton(GenericButton.BACK); Point temp = new Point(325, 500);	b.LocationOnScreen.Location = new Point(temp.X, temp.Y);
 			this.Buttons.Add(b);
 			
 			int numberOfCompletedQuests = 0;			
@@ -85,7 +85,7 @@ using System.Drawing;
 					
 					switch (b.m_ButtonType)
 					{
-						case 6: this.CloseWindow(); //BACK
+						case GenericButton.BACK: this.CloseWindow(); //BACK
 							break;
 					}
 				}

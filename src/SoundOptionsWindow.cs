@@ -36,11 +36,11 @@ public class SoundOptionsWindow : GenericWindow
         
         // Buttons are added in the order OK, sound, music, and the rest of the class reaches them
         // as Buttons[1] for sound and Buttons[2] for music, so this order must not change.
-        GenericButton okButton = new GenericButton(7);
+        GenericButton okButton = new GenericButton(GenericButton.OK);
         Point myLoc = new Point(ScreenLocation.X + 175, ScreenLocation.Y + 160 + 32);
         okButton.LocationOnScreen.Location = new Point(myLoc.X, myLoc.Y);
 
-        GenericButton SoundEnable = new GenericButton(10);
+        GenericButton SoundEnable = new GenericButton(GenericButton.PARTY_SMALL_CHECKBOX);
         myLoc = new Point(ScreenLocation.X + 35, ScreenLocation.Y + 44);
         // The check boxes start from the current global settings, so the window reflects what is
         // already on or off.
@@ -48,7 +48,7 @@ public class SoundOptionsWindow : GenericWindow
         SoundEnable.LocationOnScreen.Location = new Point(myLoc.X, myLoc.Y);
         SoundEnable.m_Name = "SoundSFXButton";
 
-        GenericButton MusicEnable = new GenericButton(10);
+        GenericButton MusicEnable = new GenericButton(GenericButton.PARTY_SMALL_CHECKBOX);
         myLoc = new Point(ScreenLocation.X + 35, ScreenLocation.Y + 98);
         MusicEnable.IsChecked = SoundController.g_bPlayMusic;
         MusicEnable.LocationOnScreen.Location = new Point(myLoc.X, myLoc.Y);
@@ -82,13 +82,13 @@ public class SoundOptionsWindow : GenericWindow
             {
                 switch (b.m_ButtonType)
                 {
-                    case 7: // OK Button
+                    case GenericButton.OK: // OK Button
                         TerraAegrus.soundController.PlaySound("SoundData\\Click.wav");
                         CloseWindow();
                         break;
                     // Buttons are told apart by m_Name; any type 10 button that is not
                     // "MusicButton" controls sound effects.
-                    case 10: // Radio button
+                    case GenericButton.PARTY_SMALL_CHECKBOX: // Radio button
                         if (b.IsChecked)
                         {
                             b.IsChecked = false;

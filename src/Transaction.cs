@@ -50,21 +50,21 @@ public class Transaction : GenericWindow {
 		Visible			= true;
 		surfaceBitmap	= null;
 		
-		GenericButton done	= new GenericButton(8);
+		GenericButton done	= new GenericButton(GenericButton.FINISH);
 		done.LocationOnScreen.Location			= new Point(600, 550);
 		
-		buttonLeftChar	= new GenericButton(14);	// left
+		buttonLeftChar	= new GenericButton(GenericButton.ARROW_LEFT);	// left
 		buttonLeftChar.LocationOnScreen.Location	= new Point(pPortrait.X - xOffsetForCentering, pPortrait.Y + 69);
 			
-		buttonRightChar	= new GenericButton(13);	// right
+		buttonRightChar	= new GenericButton(GenericButton.ARROW_RIGHT);	// right
 		buttonRightChar.LocationOnScreen.Location	= new Point(pPortrait.X + 135 - xOffsetForCentering, pPortrait.Y + 69);
 
 
-		buttonBuy	= new GenericButton(32);
+		buttonBuy	= new GenericButton(GenericButton.BUY);
 		buttonBuy.LocationOnScreen.Location = new Point(580, 441);
 		buttonBuy.m_Name = "BuyButton";
 		
-		buttonSell	= new GenericButton(33);
+		buttonSell	= new GenericButton(GenericButton.SELL);
 		buttonSell.LocationOnScreen.Location = new Point(580, 441);
 		buttonSell.m_Name = "SellButton";
 
@@ -284,10 +284,10 @@ public class Transaction : GenericWindow {
 				bDrawNoMoneyWarning              = false;
 				
 				switch (button.m_ButtonType) {
-					case 8: // done (main menu button) - goes back to main menu
+					case GenericButton.FINISH: // done (main menu button) - goes back to main menu
 						CloseWindow();
 						return;
-					case 13: // Change char (right)
+					case GenericButton.ARROW_RIGHT: // Change char (right)
 						foreach(Character charCyc in PartyOfCharacters.g_CharacterParty.PartyMembers){
 							Character curChar = charCyc;
 							
@@ -302,7 +302,7 @@ public class Transaction : GenericWindow {
 							}
 						}
 						break;
-					case 14: // Change char (left)
+					case GenericButton.ARROW_LEFT: // Change char (left)
 						foreach(Character charCyc in PartyOfCharacters.g_CharacterParty.PartyMembers){
 							Character curChar = charCyc;
 							
@@ -314,7 +314,7 @@ public class Transaction : GenericWindow {
 							}
 						}
 						break;
-					case 32:	// Buy Button
+					case GenericButton.BUY:	// Buy Button
 						
 						// The same limit as the give-to list: 11 or more backpack items blocks the
 						// purchase before any gold is checked.
@@ -361,7 +361,7 @@ public class Transaction : GenericWindow {
 						// refreshed the lists and buttons. Falling through would run the item hit
 						// test again on the same click.
 						return;  // grr.. break doesn't cut it, need the return (no other real way to do this..)
-					case 33:	// Sell Button
+					case GenericButton.SELL:	// Sell Button
 						int selectedIndex2 = -1;
 						
 						for(int i = 0; i < InventoryRects.Count; i++){

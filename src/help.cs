@@ -63,7 +63,7 @@ public class Help : GenericWindow
 
         // Type 7 is the OK button; HandleOnKeyPress passes the same 7 to CloseWindow so Enter and
         // Esc act like a click on it.
-        GenericButton okButton = new GenericButton(7);
+        GenericButton okButton = new GenericButton(GenericButton.OK);
         // This is an absolute screen position, not an offset from ScreenLocation, so moving the
         // window does not move the button.
         okButton.LocationOnScreen.Location = new Point(380, 460);
@@ -90,7 +90,7 @@ public class Help : GenericWindow
             {
                 switch (b.m_ButtonType)
                 {
-                    case 7: // OK Button
+                    case GenericButton.OK: // OK Button
                         TerraAegrus.soundController.PlaySound("SoundData\\Click.wav");
                         CloseWindow(b.m_ButtonType);
                         break;
