@@ -177,9 +177,8 @@ public class SaveGame : GenericWindow
                                 this.bShowConfirmOverWrite = true;
                                 TerraAegrus.soundController.PlaySound(@"SoundData\Popup.wav");
 
-                                foreach (GenericButton y in this.Buttons)
+                                foreach (GenericButton b in this.Buttons)
                                 {
-                                    GenericButton b = y;
                                     if (b.m_Name.Equals("YES_FOR_OVERWRITE"))
                                         b.IsVisible = true;
                                     if (b.m_Name.Equals("NO_FOR_OVERWRITE"))
@@ -218,9 +217,8 @@ public class SaveGame : GenericWindow
                             this.bShowDeleteConfirmation = false;
                             this.toggleBaseButtons(true);
 
-                            foreach (GenericButton z in this.Buttons)
+                            foreach (GenericButton b in this.Buttons)
                             {
-                                GenericButton b = z;
                                 if (b.m_Name.Equals("DeleteFromConfirmation"))
                                     b.IsVisible = false;
                                 if (b.m_Name.Equals("CancelFromConfirmation"))
@@ -252,9 +250,8 @@ public class SaveGame : GenericWindow
 
                             TerraAegrus.soundController.PlaySound(@"SoundData\POPUP.WAV");
                             //Show confirmation
-                            foreach (SaveGameRect sClick in this.SavedGameRects)
+                            foreach (SaveGameRect s in this.SavedGameRects)
                             {
-                                SaveGameRect s = sClick;
                                 if (s.bIsSelected)
                                 {
                                     // The confirmation only opens when a row is selected. With no
@@ -263,9 +260,8 @@ public class SaveGame : GenericWindow
                                     toggleBaseButtons(false);
                                     TerraAegrus.soundController.PlaySound(@"SoundData\Popup.wav");
 
-                                    foreach (GenericButton y in this.Buttons)
+                                    foreach (GenericButton b in this.Buttons)
                                     {
-                                        GenericButton b = y;
                                         if (b.m_Name.Equals("DeleteFromConfirmation"))
                                             b.IsVisible = true;
                                         if (b.m_Name.Equals("CancelFromConfirmation"))
@@ -285,9 +281,8 @@ public class SaveGame : GenericWindow
                             ////SavedGames\MyGameName.sav
                             iSelectedIndex = 0;
                             // This branch runs from the confirmation dialog's Delete button.
-                            foreach (SaveGameRect sClick in this.SavedGameRects)
+                            foreach (SaveGameRect s in this.SavedGameRects)
                             {
-                                SaveGameRect s = sClick;
                                 if (s.bIsSelected)
                                 {
                                     string sDelete;
@@ -303,9 +298,8 @@ public class SaveGame : GenericWindow
                                     this.bShowDeleteConfirmation = false;
                                     this.toggleBaseButtons(true);
 
-                                    foreach (GenericButton z in this.Buttons)
+                                    foreach (GenericButton b in this.Buttons)
                                     {
-                                        GenericButton b = z;
                                         if (b.m_Name.Equals("DeleteFromConfirmation"))
                                             b.IsVisible = false;
                                         if (b.m_Name.Equals("CancelFromConfirmation"))
@@ -334,9 +328,8 @@ public class SaveGame : GenericWindow
                         this.SaveGameFile(saveNewGameRect.sSavedGame);
                         this.bShowConfirmOverWrite = false;
                         this.toggleBaseButtons(true);
-                        foreach (GenericButton y in this.Buttons)
+                        foreach (GenericButton b in this.Buttons)
                         {
-                            GenericButton b = y;
                             if (b.m_Name.Equals("YES_FOR_OVERWRITE"))
                                 b.IsVisible = false;
                             if (b.m_Name.Equals("NO_FOR_OVERWRITE"))
@@ -354,9 +347,8 @@ public class SaveGame : GenericWindow
                     case GenericButton.NO:
                         this.bShowConfirmOverWrite = false;
                         this.toggleBaseButtons(true);
-                        foreach (GenericButton y in this.Buttons)
+                        foreach (GenericButton b in this.Buttons)
                         {
-                            GenericButton b = y;
                             if (b.m_Name.Equals("YES_FOR_OVERWRITE"))
                                 b.IsVisible = false;
                             if (b.m_Name.Equals("NO_FOR_OVERWRITE"))

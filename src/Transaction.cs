@@ -288,8 +288,7 @@ public class Transaction : GenericWindow {
 						CloseWindow();
 						return;
 					case GenericButton.ARROW_RIGHT: // Change char (right)
-						foreach(Character charCyc in PartyOfCharacters.g_CharacterParty.PartyMembers){
-							Character curChar = charCyc;
+						foreach(Character curChar in PartyOfCharacters.g_CharacterParty.PartyMembers){
 							
 							// Party members are matched by p_Identifier, not by list position. The
 							// arrows step the identifier by one, and RefreshInventory disables
@@ -303,8 +302,7 @@ public class Transaction : GenericWindow {
 						}
 						break;
 					case GenericButton.ARROW_LEFT: // Change char (left)
-						foreach(Character charCyc in PartyOfCharacters.g_CharacterParty.PartyMembers){
-							Character curChar = charCyc;
+						foreach(Character curChar in PartyOfCharacters.g_CharacterParty.PartyMembers){
 							
 							if(character.p_Identifier - 1 == curChar.p_Identifier){
 								character = curChar;
@@ -442,8 +440,7 @@ public class Transaction : GenericWindow {
 					sCharName = GiveToNames[2].ToString();
 				}
 				
-				foreach(Character charCyc in PartyOfCharacters.g_CharacterParty.PartyMembers){
-					Character character2 = charCyc;
+				foreach(Character character2 in PartyOfCharacters.g_CharacterParty.PartyMembers){
 					
 					if(character2.p_Name == sCharName){
 						
@@ -675,8 +672,7 @@ public class Transaction : GenericWindow {
 		TerraAegrus.m_FontEngine.DrawText("Your Stuff:", new Point(400, 25), Color.Black);
 		
 		// Draw Inventory
-		foreach(InventoryRect inT in InventoryRects){
-			InventoryRect refRect = inT;
+		foreach(InventoryRect refRect in InventoryRects){
 			
 			Rectangle rect = refRect.rect;
 			// The outline is drawn 1 px outside the row so the selection fill stays inside the
@@ -715,8 +711,7 @@ public class Transaction : GenericWindow {
 		TerraAegrus.m_FontEngine.DrawText("Price:", new Point(250, 180), Color.Black);
 		
 		// Draw Inventory
-		foreach(InventoryRect inventoryT in MerchantItemsRects){
-			InventoryRect refRect = inventoryT;
+		foreach(InventoryRect refRect in MerchantItemsRects){
 			
 			Rectangle rect = refRect.rect;
 			rect.Size = new Size(rect.Size.Width + 2, rect.Size.Height + 1);
