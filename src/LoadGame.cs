@@ -40,15 +40,15 @@ public class LoadGame : GenericWindow {
         GenericButton loadButton = new GenericButton(GenericButton.MAIN_MENU_LOADGAME);
         loadButton.LocationOnScreen.Location = DefaultLocationBack;
 
-        // Despite its variable name this is the main-window Delete button; the two confirmation
-        // buttons are told apart from it only by m_Name.
-        GenericButton nextButton = new GenericButton(GenericButton.DELETE);
-        nextButton.m_Name = "DeleteFromMainLoadWindow";
-        nextButton.LocationOnScreen.Location = DefaultLocationNext;
+        // The main-window Delete button; the two confirmation buttons are told apart from it only
+        // by m_Name.
+        GenericButton mainDeleteButton = new GenericButton(GenericButton.DELETE);
+        mainDeleteButton.m_Name = "DeleteFromMainLoadWindow";
+        mainDeleteButton.LocationOnScreen.Location = DefaultLocationNext;
 
-        GenericButton finishButton = new GenericButton(GenericButton.CANCEL);
-        finishButton.m_Name = "CancelFromMainLoadWindow";
-        finishButton.LocationOnScreen.Location = DefaultLocationFinish;
+        GenericButton mainCancelButton = new GenericButton(GenericButton.CANCEL);
+        mainCancelButton.m_Name = "CancelFromMainLoadWindow";
+        mainCancelButton.LocationOnScreen.Location = DefaultLocationFinish;
 
         GenericButton deleteButton = new GenericButton(GenericButton.DELETE);
         deleteButton.m_Name = "DeleteFromConfirmation";
@@ -63,8 +63,8 @@ public class LoadGame : GenericWindow {
         //
         // Add the buttons to this window.
         Buttons.Add(loadButton);
-        Buttons.Add(nextButton);
-        Buttons.Add(finishButton);
+        Buttons.Add(mainDeleteButton);
+        Buttons.Add(mainCancelButton);
         Buttons.Add(deleteButton);
         Buttons.Add(cancelButton);
 
