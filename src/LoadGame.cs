@@ -4,7 +4,6 @@ using static Globals;
 using System.IO;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Windows.Forms;
 using Tao.Sdl;
 using Tao.OpenGl;
 
