@@ -391,18 +391,7 @@ public class Transaction : GenericWindow {
 						}else if(Armor.IsArmor(InventoryRects[selectedIndex2].sItemName)){
 							
 							if(InventoryRects[selectedIndex2].bIsActiveItem == true){
-								
-								switch(Armor.ReturnArmorType(InventoryRects[selectedIndex2].sItemName)){
-									case Armor.TYPE.HELMET:
-										character.UnEquipActiveHelmet();
-										break;
-									case Armor.TYPE.MAINARMOR:
-										character.UnEquipActiveArmor();
-										break;
-									case Armor.TYPE.SHIELD:
-										character.UnEquipActiveShield();
-										break;
-								}
+								UnEquipActiveArmor(InventoryRects[selectedIndex2].sItemName);
 							}
 							
 							character.m_CurrentInventory.DropItemFromInventory(InventoryRects[selectedIndex2].sItemName);
@@ -455,17 +444,7 @@ public class Transaction : GenericWindow {
 									if(Weapon.IsWeapon(sItemToTransfer)){
 										character.UnEquipActiveWeapon();
 									}else if(Armor.IsArmor(sItemToTransfer)){
-										switch(Armor.ReturnArmorType(sItemToTransfer)){
-											case Armor.TYPE.HELMET:
-												character.UnEquipActiveHelmet();
-												break;
-											case Armor.TYPE.MAINARMOR:
-												character.UnEquipActiveArmor();
-												break;
-											case Armor.TYPE.SHIELD:
-												character.UnEquipActiveShield();
-												break;
-										}
+										UnEquipActiveArmor(sItemToTransfer);
 									}
 								}
 								break;
@@ -500,13 +479,7 @@ public class Transaction : GenericWindow {
 				isInvRectSelected		= true;
 				invRectPosition			= i;
 				sTransactionDescription	= InventoryRects[i].sDescription;
-				
-				if(Weapon.IsWeapon(InventoryRects[i].sItemName)){
-					// Sell price is half the catalog value, rounded down.
-					m_sellValue = Weapon.ReturnValue(InventoryRects[i].sItemName) / 2;
-				}else if(Armor.IsArmor(InventoryRects[i].sItemName)){
-					m_sellValue = Armor.ReturnValue(InventoryRects[i].sItemName) / 2;
-				}
+				SetSellValue(InventoryRects[i].sItemName);
 
 				buttonBuy.ButtonState		= GenericButton.STATE.IsDisabled;
 				buttonBuy.IsVisible		= false;
@@ -569,12 +542,7 @@ public class Transaction : GenericWindow {
 				selectedInvRectPos				= i;
 				
 				sTransactionDescription			= InventoryRects[i].sDescription;
-				
-				if(Weapon.IsWeapon(InventoryRects[i].sItemName)){
-					m_sellValue = Weapon.ReturnValue(InventoryRects[i].sItemName) / 2;
-				}else if(Armor.IsArmor(InventoryRects[i].sItemName)){
-					m_sellValue = Armor.ReturnValue(InventoryRects[i].sItemName) / 2;
-				}
+				SetSellValue(InventoryRects[i].sItemName);
 				
 				// The give-to box opens at the cursor, with three 20 px name rows below a header
 				// row, 80 px tall in all.
@@ -799,6 +767,34 @@ public class Transaction : GenericWindow {
 		
 		buttonSell.IsVisible		= false;
 		buttonSell.ButtonState		= GenericButton.STATE.IsDisabled;
+	}
+	
+	/// <summary>
+	/// Sell price is half the catalog value, rounded down. Other items keep the last price.
+	/// </summary>
+	private void SetSellValue(string sItemName){
+		if(Weapon.IsWeapon(sItemName)){
+			m_sellValue = Weapon.ReturnValue(sItemName) / 2;
+		}else if(Armor.IsArmor(sItemName)){
+			m_sellValue = Armor.ReturnValue(sItemName) / 2;
+		}
+	}
+	
+	/// <summary>
+	/// Empties the helmet, main armor or shield slot that the named armor is worn in.
+	/// </summary>
+	private void UnEquipActiveArmor(string sArmorName){
+		switch(Armor.ReturnArmorType(sArmorName)){
+			case Armor.TYPE.HELMET:
+				character.UnEquipActiveHelmet();
+				break;
+			case Armor.TYPE.MAINARMOR:
+				character.UnEquipActiveArmor();
+				break;
+			case Armor.TYPE.SHIELD:
+				character.UnEquipActiveShield();
+				break;
+		}
 	}
 	
 	#endregion
