@@ -596,12 +596,13 @@ public class Combat
 				else 
 				{
                     ms.MonstersInMonsterParty[j].p_FightingPosition = pt;
-					emptyPoints.RemoveAt(idx);
+					// The chosen point goes, and with it every point whose 64 by 64 square
+					// would overlap this monster's.
+					emptyPoints.RemoveAll(delegate(Point p) { return new Rectangle(p, new Size(64, 64)).IntersectsWith(new Rectangle(pt, new Size(64, 64))); });
 					AddRectangleToList(pt, ref rectList, true);
 					// Point is a value type, so Remove matches by coordinates and takes the
 					// monster's cell out of the obstacle candidates.
 					tmpList.Remove(pt);
-					emptyPoints.RemoveAll(delegate(Point p) { return new Rectangle(p, new Size(64, 64)).IntersectsWith(new Rectangle(pt, new Size(64, 64))); });
 					break;
 				}
             }

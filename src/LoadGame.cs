@@ -222,8 +222,6 @@ public class LoadGame : GenericWindow {
                     // A double click only loads when the following mouse-up lands on a row; the
                     // flag is cleared after every mouse-up.
                     if (m_bDoubleClick) {
-                        m_bDoubleClick = false;
-                        
                         Globals.LoadIntoMemorySavedGame(SavedGameRects[i].sSavedGame);
                         bShowWorldMap_MainMenu = false;
                         genericWindow = null;
