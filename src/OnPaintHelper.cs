@@ -26,7 +26,7 @@ class OnPaintHelper
     /// </summary>
     public static void DrawBloodPoints()
     {
-        float[] originalColor = new float[3];
+        float[] originalColor = new float[4];
         float oldPointSize = -100;
         int nDrawer = 0;
         Gl.glGetFloatv(Gl.GL_CURRENT_COLOR, originalColor);
@@ -236,7 +236,7 @@ class OnPaintHelper
         Gl.glDisable(Gl.GL_TEXTURE_2D);
         float oldlineWidth;
         Gl.glGetFloatv(Gl.GL_LINE_WIDTH, out oldlineWidth);
-        float[] originalColor = new float[3];
+        float[] originalColor = new float[4];
         Gl.glGetFloatv(Gl.GL_CURRENT_COLOR, originalColor);
 
         Gl.glLineWidth(thickness);
@@ -438,7 +438,7 @@ class OnPaintHelper
     /// </summary>
     public static void DrawFilledRectangle(Point locOnScreen, Size sizeOfRect, Color c)
     {
-        float[] originalColor = new float[3];
+        float[] originalColor = new float[4];
         Gl.glGetFloatv(Gl.GL_CURRENT_COLOR, originalColor);
 
         Transparency(false);
@@ -465,7 +465,7 @@ class OnPaintHelper
     {
         float oldlineWidth;
         Gl.glGetFloatv(Gl.GL_LINE_WIDTH, out oldlineWidth);
-        float[] originalColor = new float[3];
+        float[] originalColor = new float[4];
         Gl.glGetFloatv(Gl.GL_CURRENT_COLOR, originalColor);
 
         Gl.glLineWidth(thickness);
@@ -570,7 +570,7 @@ class OnPaintHelper
     {
         float oldlineWidth;
         Gl.glGetFloatv(Gl.GL_LINE_WIDTH, out oldlineWidth);
-        float[] originalColor = new float[3];
+        float[] originalColor = new float[4];
         Gl.glGetFloatv(Gl.GL_CURRENT_COLOR, originalColor);
 
         Gl.glLineWidth(thickness);
