@@ -362,8 +362,9 @@ public class Globals
         PopulateGlobalContainers();
 
         bool bLoadedCharacter = false;
-        // The name is used as given under SavedGames, with no extension added.
-        StreamReader srSavedCharacter = new StreamReader(LocalPath("SavedGames\\" + savedGame));
+        // The name is used as given under SavedGames, with no extension added. The file is read
+        // whole and closed at once, so a failed or broken load leaves it free to be saved over.
+        StreamReader srSavedCharacter = new StreamReader(new MemoryStream(File.ReadAllBytes(LocalPath("SavedGames\\" + savedGame))));
         string line;
         // Incremented per party header but not read afterwards. iIndex below is what places
         // characters into the party.

@@ -426,6 +426,12 @@ public class GameFlowTests
         Assert.Equal(hitPoints, back.p_CurrentHitPoints);
         Assert.Equal(weapons, back.m_CurrentInventory.m_MainWeaponInventory.Select(w => w.p_WeaponName).ToArray());
         Assert.Equal(armor, back.m_CurrentInventory.m_MainArmorInventory.Select(a => a.p_ArmorName).ToArray());
+
+        // A save with no party header fails to load and is left free to be saved over.
+        File.WriteAllText(Path.Combine(SavedGamesDir(), "flowsave.sav"), "");
+        Assert.False(Globals.LoadIntoMemorySavedGame("flowsave.sav"));
+        Assert.Equal(0, Globals.SaveGame("flowsave"));
+        Assert.True(Globals.LoadIntoMemorySavedGame("flowsave.sav"));
         ClearSavedGames();
     }
 
